@@ -176,7 +176,7 @@ public class HUDManager : MonoBehaviour
 	/// Called when the shield state changes; comeFromPause hides the auxiliary panel instead of
 	/// replaying its fade.
 	/// </summary>
-	public void RefreshShieldStatus(bool comeFromPause)
+	public void RefreshShieldStatus(bool comeFromPause = false)
 	{
 		// The shield HUD appears only in game and only when the run started with shields.
 		if((GameEngine.singleton.state == GameEngine.State.InGame) && (GameEngine.singleton.nbShieldsAtStart != 0))
@@ -212,7 +212,7 @@ public class HUDManager : MonoBehaviour
 	/// <summary>
 	/// Like RefreshShieldStatus, the booster HUD hides altogether when no megaboosts are left.
 	/// </summary>
-	public void RefreshMegaboostStatus(bool comeFromPause)
+	public void RefreshMegaboostStatus(bool comeFromPause = false)
 	{
 		if(GameEngine.singleton.state == GameEngine.State.InGame)
 		{

@@ -227,7 +227,7 @@ public class MenuManager : MonoBehaviour {
 	/// Best score lives in PlayerPrefs under BEST_SCORE. Only an end-of-game call writes it and
 	/// toggles the new-highscore message; other calls just show the larger value.
 	/// </summary>
-	public void UpdateScore(int currentScore, bool endOfGame)
+	public void UpdateScore(int currentScore, bool endOfGame = false)
 	{
         int bestScore = PlayerPrefs.GetInt("BEST_SCORE", 0);
 
