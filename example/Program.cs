@@ -24,7 +24,7 @@ public static class Program
 			switch (words[0])
 			{
 				case "wait":
-					for (int frames = (int)(Number(argument) / Time.deltaTime); frames > 0 && !Engine.quitRequested; frames--)
+					for (int frames = Mathf.RoundToInt(Number(argument) / Time.deltaTime); frames > 0 && !Engine.quitRequested; frames--)
 					{
 						Engine.Step();
 					}

@@ -19,7 +19,7 @@ public static class World
 
 	public static void Run(float seconds)
 	{
-		for (int frames = (int)(seconds / Time.deltaTime); frames > 0; frames--)
+		for (int frames = Mathf.RoundToInt(seconds / Time.deltaTime); frames > 0; frames--)
 		{
 			Engine.Step();
 		}
