@@ -533,8 +533,7 @@ public class MenuManager : MonoBehaviour {
     public void ToggleHQ()
     {
         FXManager.singleton.ToggleHQ();
-        // The event suffix comes from the sound setting, not the graphics one.
-        FlurryAgent.singleton.logEvent("Press TOGGLE HQ " + (AudioManager.singleton.soundOn ? "ON" : "OFF"));
+        FlurryAgent.singleton.logEvent("Press TOGGLE HQ " + (FXManager.graphicsHQOn ? "ON" : "OFF"));
 
         AudioManager.singleton.PlayMenuOnClickSound();
     }
