@@ -190,9 +190,9 @@ public class FXManager : MonoBehaviour
 		
 		singleton = this;
 
-		// High-quality graphics always start off here. The PlayerPrefs value written by ToggleHQ
-		// is not read back in this class, so the menu button is synced to the off state.
-		graphicsHQOn=false;
+		// High-quality graphics start as ToggleHQ last saved them, off by default, and the menu
+		// button is synced to that state.
+		graphicsHQOn=PlayerPrefs.GetInt("GRAPHICS_HIGH", 0)==1;
 		if(MenuManager.singleton)
 		{
 			MenuManager.singleton.SetGraphicsButtonState(graphicsHQOn);
@@ -489,7 +489,7 @@ public class FXManager : MonoBehaviour
 	public void ToggleHQ()
 	{
 		graphicsHQOn=!graphicsHQOn;
-		// Only the stored preference is written here. Awake still resets the flag to off.
+		// The stored preference is read back by Awake on the next start.
 		PlayerPrefs.SetInt("GRAPHICS_HIGH", graphicsHQOn?1:0);
 		
 		// update UI
