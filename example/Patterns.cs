@@ -10,11 +10,6 @@ public static class Patterns
 	/// Creates one instance of every Pattern class, each on its own GameObject under parent, and puts
 	/// them into the lists of manager.
 	/// </summary>
-	/// <remarks>
-	/// PatternManager draws an index with Randomizer.RandomInt(first, last), whose upper bound is
-	/// exclusive, so the last pattern of a difficulty range never comes up. Each list therefore ends
-	/// with its hardest pattern listed twice, so that every pattern can be picked for the range 0..1.
-	/// </remarks>
 	public static void Fill(PatternManager manager, Transform parent)
 	{
 		manager.creditsPatterns = new List<Pattern>();
@@ -153,7 +148,7 @@ public static class Patterns
 		swing.nbIncapacitorsInside = 0;
 		swing.nbIncapacitorsOutside = 1;
 
-		manager.creditsPatterns.AddRange(new Pattern[] { line, random, ring, packet, rings, bendArray, swing, swing });
+		manager.creditsPatterns.AddRange(new Pattern[] { line, random, ring, packet, rings, bendArray, swing });
 
 		// Incapacitors
 
@@ -232,7 +227,7 @@ public static class Patterns
 		droneSwing.lengthMax = 180;
 		droneSwing.bothSides = true;
 
-		manager.incapacitorPatterns.AddRange(new Pattern[] { droneLine, droneRings, droneRingsCredits, droneSwing, droneSwing });
+		manager.incapacitorPatterns.AddRange(new Pattern[] { droneLine, droneRings, droneRingsCredits, droneSwing });
 
 		// Blockers
 
@@ -271,7 +266,7 @@ public static class Patterns
 		pyramid.nbIncapacitorsMin = 0;
 		pyramid.nbIncapacitorsMax = 3;
 
-		manager.blockersPatterns.AddRange(new Pattern[] { stairs, staggeredRows, pyramid, pyramid });
+		manager.blockersPatterns.AddRange(new Pattern[] { stairs, staggeredRows, pyramid });
 
 		// Bends, applied through the bend array above; PatternManager does not apply this list.
 		manager.bendPatterns.Add(bend);

@@ -168,7 +168,7 @@ public class PatternManager : MonoBehaviour {
 			// Stores indicies if not already stored
 			AddDifficulty(difficultyMin, difficultyMax, creditMinDict, creditMaxDict, creditsPatterns);
 
-			int patternIndex = Randomizer.RandomInt(creditMinDict[difficultyMin], creditMaxDict[difficultyMax]);
+			int patternIndex = Randomizer.RandomInt(creditMinDict[difficultyMin], creditMaxDict[difficultyMax] + 1);
 			addedPattern = creditsPatterns[patternIndex];
 
 		} else if (type == ZoneManager.SubzoneType.Incapacitors) {
@@ -176,7 +176,7 @@ public class PatternManager : MonoBehaviour {
 			// Stores indicies if not already stored
 			AddDifficulty(difficultyMin, difficultyMax, incapacitorMinDict, incapacitorMaxDict, incapacitorPatterns);
 
-			int patternIndex = Randomizer.RandomInt(incapacitorMinDict[difficultyMin], incapacitorMaxDict[difficultyMax]);
+			int patternIndex = Randomizer.RandomInt(incapacitorMinDict[difficultyMin], incapacitorMaxDict[difficultyMax] + 1);
 			addedPattern = incapacitorPatterns[patternIndex];
 
 		} else if (type == ZoneManager.SubzoneType.Blockers) {
@@ -184,7 +184,7 @@ public class PatternManager : MonoBehaviour {
 			// Stores indicies if not already stored
 			AddDifficulty(difficultyMin, difficultyMax, blockersMinDict, blockersMaxDict, blockersPatterns);
 
-			int patternIndex = Randomizer.RandomInt(blockersMinDict[difficultyMin], blockersMaxDict[difficultyMax]);
+			int patternIndex = Randomizer.RandomInt(blockersMinDict[difficultyMin], blockersMaxDict[difficultyMax] + 1);
 			addedPattern = blockersPatterns[patternIndex];
 
 		} else {
