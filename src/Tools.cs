@@ -191,8 +191,7 @@ public class Tools
 	/// </summary>
 	private static void DisableDeleg(EZAnimation anim)
 	{
-		// Deactivates the faded object at the end of a fade-out; Data is set to the sprite or
-		// text, so the cast to GameObject can give null.
+		// Deactivates the faded object at the end of a fade-out; Data holds its GameObject.
 		GameObject goTemp = (anim.Data as GameObject);
 		if (goTemp)		
 		{
@@ -241,7 +240,7 @@ public class Tools
 						anim = FadeSpriteAlpha.Do(spriteData, EZAnimation.ANIM_MODE.FromToValue, animStart, animEnd, EZAnimation.elasticOut, duration, itemDelay[i] * delayMultiplier,
 													   null, DisableDeleg);
 
-						anim.Data = spriteData;
+						anim.Data = spriteData.gameObject;
 
 					}
 
@@ -264,7 +263,7 @@ public class Tools
 						textAnim = FadeTextAlpha.Do(textData, EZAnimation.ANIM_MODE.FromToValue, animStart, animEnd, EZAnimation.elasticOut, duration, itemDelay[i] * delayMultiplier,
 													    null, DisableDeleg);
 
-						textAnim.Data = textData;
+						textAnim.Data = textData.gameObject;
 					}
 				}
 				

@@ -63,6 +63,23 @@ public class ShopRulesTests
 		Assert.Equal(Mathf.Abs(distance), Tools.GetAngleDistanceAbs(from, to), 3);
 	}
 
+	[Fact]
+	public void FadeOutHidesTheLabelsItFadesAndFadeInShowsThem()
+	{
+		World.Start();
+		GameObject item = new GameObject("item");
+		GameObject label = new GameObject("label");
+		label.transform.parent = item.transform;
+		label.AddComponent<SpriteText>().Text = "hello";
+		Tools.FadeAlphaHierarchy(new[] { item }, 0.5f, new[] { 0f }, 1, false);
+		World.Run(1);
+		Assert.False(label.active);
+		label.active = true;
+		Tools.FadeAlphaHierarchy(new[] { item }, 0.5f, new[] { 0f }, 1, true);
+		World.Run(1);
+		Assert.True(label.active && label.GetComponent<SpriteText>().Visible);
+	}
+
 	[Theory]
 	[InlineData("Shield", 100)]
 	[InlineData("Magnet", 500)]
