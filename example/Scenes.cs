@@ -93,7 +93,13 @@ public static class Scenes
 	private static void GameScene()
 	{
 		Add<FrameRateAnalyser>("FrameRateAnalyser");
-		Add<HUDManager>("HUDManager");
+		HUDManager hud = Add<HUDManager>("HUDManager");
+		// The escape message: a label that TrooperManager fades in and out.
+		hud.trooperShakeOffLabel = Blank("trooperShakeOffLabel", hud.transform);
+		hud.trooperShakeOffLabel.AddComponent<SpriteText>().Text = "Trooper shaken off!";
+		hud.trooperShakeOffLabel.active = false;
+		hud.trooperDistanceStripesColorOn = Color.red;
+		hud.trooperDistanceStripesColorOff = new Color(0.25f, 0.25f, 0.25f, 0.5f);
 		Add<GameLanguage>("GameLanguage");
 		Add<WarmupManager>("WarmupManager");
 		Add<FXManager>("FXManager");
