@@ -11,7 +11,11 @@ public static class Program
 	public static void Main()
 	{
 		Scenes.Start();
-		Engine.Step();
+		// Runs until the loader has loaded the three scenes and hidden the loading label.
+		for (int frames = 0; frames < 30 && (!MenuManager.singleton || MenuManager.singleton.loadingLabel.active); frames++)
+		{
+			Engine.Step();
+		}
 		string line;
 		while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
 		{

@@ -100,7 +100,12 @@ public static class Scenes
 		hud.trooperShakeOffLabel.active = false;
 		hud.trooperDistanceStripesColorOn = Color.red;
 		hud.trooperDistanceStripesColorOff = new Color(0.25f, 0.25f, 0.25f, 0.5f);
-		Add<GameLanguage>("GameLanguage");
+		// The HUD's ending and speed-up messages are the labels that GameLanguage translates.
+		GameLanguage texts = Add<GameLanguage>("GameLanguage");
+		texts.ingameExplodeLabel = (hud.gameOverOnDeathLabel = Blank("gameOverOnDeathLabel", hud.transform)).AddComponent<SpriteText>();
+		texts.ingameBustedLabel = (hud.gameOverOnBustedLabel = Blank("gameOverOnBustedLabel", hud.transform)).AddComponent<SpriteText>();
+		texts.ingameSpeedUpLabel = (hud.speedupLabel = Blank("speedupLabel", hud.transform)).AddComponent<SpriteText>();
+		hud.speedupLabel.active = false;
 		Add<WarmupManager>("WarmupManager");
 		Add<FXManager>("FXManager");
 		Add<GameEngine>("GameEngine");

@@ -175,6 +175,10 @@ public class FlightJobsTests
 		Assert.True(ship.exploded);
 		Assert.Equal(GameEngine.State.Ending, GameEngine.singleton.state);
 		Assert.Equal("death", GameEngine.singleton.gameOverCause);
+		World.Run(1);
+		Assert.Equal("Crashed!", GameLanguage.singleton.ingameExplodeLabel.Text);
+		Assert.True(GameLanguage.singleton.ingameExplodeLabel.Visible);
+		Assert.False(GameLanguage.singleton.ingameBustedLabel.Visible);
 	}
 
 	[Fact]
