@@ -1,8 +1,6 @@
 // Jobs 6-10, 19, 21 and 24: flying, the tunnel, credits, drones, blockers, milestones, the HUD and the
 // steering inputs, through the start's own scenes.
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,10 +13,8 @@ public class FlightJobsTests
 	/// </summary>
 	internal static MainShip FlyQuiet(string prefs = "", bool bends = false, System.Action setup = null)
 	{
-		Reseed(1);
-		string file = Path.GetTempFileName();
-		File.WriteAllText(file, prefs);
-		World.Start(file);
+		World.Reseed(1);
+		World.Start(World.Prefs(prefs));
 		if (setup != null)
 		{
 			setup();
@@ -35,12 +31,6 @@ public class FlightJobsTests
 		IncapacitorManager.singleton.Reset();
 		TrooperManager.singleton.ClearTroopers();
 		return MainShip.singleton;
-	}
-
-	/// <summary>Gives Randomizer's shared generator a fixed seed, so that a run is the same every time.</summary>
-	internal static void Reseed(int seed)
-	{
-		typeof(Randomizer).GetField("random", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(seed));
 	}
 
 	[Fact]
@@ -69,7 +59,7 @@ public class FlightJobsTests
 	[Fact]
 	public void TunnelIsMadeAheadFreedBehindPooledAndFilledWithEveryKindOfObject()
 	{
-		Reseed(1);
+		World.Reseed(1);
 		World.Start();
 		Parameters.singleton.collideRadiusLateral = 0;
 		Parameters.singleton.logicalBackwardViewDistance = -300;

@@ -1,49 +1,16 @@
 // The menu jobs through the start's scenes: a run's start, the warmup shop, getting credits, cancelling,
 // unlocks, settings, the social buttons, the back key and the language.
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class MenuJobsTests
 {
-	/// <summary>A PlayerPrefs file holding the given KEY=value lines.</summary>
-	private static string Prefs(params string[] lines)
-	{
-		string file = Path.GetTempFileName();
-		File.WriteAllLines(file, lines);
-		return file;
-	}
-
-	/// <summary>What the game prints on standard output (stand-in lines, Debug.Log) while doing something.</summary>
-	private static string Printed(Action action)
-	{
-		TextWriter previous = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		try
-		{
-			action();
-		}
-		finally
-		{
-			Console.SetOut(previous);
-		}
-		return output.ToString();
-	}
-
 	/// <summary>Into the warmup with no credits lying within the magnet's reach of the start line.</summary>
 	private static void Warmup()
 	{
 		Scenes.Click("MenuManager.StartGame");
 		CreditBonusManager.singleton.Reset();
-	}
-
-	private static void Abandon()
-	{
-		Scenes.Click("HUDManager.PauseGame");
-		Scenes.Click("MenuManager.AbandonGame");
-		World.Run(2);
 	}
 
 	[Fact]
@@ -64,7 +31,7 @@ public class MenuJobsTests
 	[Fact]
 	public void WarmupShopBuysAndUndoesSavesAndRefusesWhenShortOrOutsideWarmup()
 	{
-		string prefs = Prefs("CREDITS=250", "UNLOCK_SHIELD_STATE=4");
+		string prefs = World.Prefs("CREDITS=250", "UNLOCK_SHIELD_STATE=4");
 		World.Start(prefs);
 		WarmupManager shop = WarmupManager.singleton;
 		Scenes.Click("WarmupManager.BuyShield");
@@ -81,7 +48,7 @@ public class MenuJobsTests
 		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, shop.shieldMinusButton.controlState);
 		Assert.Equal("[#880000]100[#1796E5]#", shop.shieldPriceLabel.Text);
 		Assert.True(shop.getCreditsButtonOnLack.active);
-		string refused = Printed(() =>
+		string refused = World.Output(() =>
 		{
 			shop.BuyShield();
 			shop.UnbuyMegaboost();
@@ -103,7 +70,7 @@ public class MenuJobsTests
 	[Fact]
 	public void WarmupShopStopsAtEachItemsMaximum()
 	{
-		World.Start(Prefs("CREDITS=20000", "UNLOCK_SHIELD_STATE=6", "UNLOCK_MAGNET_STATE=6", "UNLOCK_MEGABOOST_STATE=5"));
+		World.Start(World.Prefs("CREDITS=20000", "UNLOCK_SHIELD_STATE=6", "UNLOCK_MAGNET_STATE=6", "UNLOCK_MEGABOOST_STATE=5"));
 		WarmupManager shop = WarmupManager.singleton;
 		Warmup();
 		for (int i = 0; i < 7; i++)
@@ -127,7 +94,7 @@ public class MenuJobsTests
 	{
 		World.Start();
 		Warmup();
-		string asked = Printed(() => Scenes.Click("WarmupManager.GetCreditsOnLack"));
+		string asked = World.Output(() => Scenes.Click("WarmupManager.GetCreditsOnLack"));
 		Assert.Contains("getTapjoyConnectInstance().showOffers()", asked);
 		Assert.Equal(0, Store.singleton.credits);
 		// Off Android the offers service reports 1000 points at once, spent and credited.
@@ -153,7 +120,7 @@ public class MenuJobsTests
 	{
 		World.Start();
 		Warmup();
-		string unpaid = Printed(() => Scenes.Click("InAppBillingManager.GetCredits"));
+		string unpaid = World.Output(() => Scenes.Click("InAppBillingManager.GetCredits"));
 		Assert.Contains("Unable to reach the billing service", unpaid);
 		Assert.Equal(0, Store.singleton.credits);
 		GameObject.Find("InAppBillingManager").GetComponent<InAppBillingManager>().ProductPurchased("5000credits");
@@ -166,7 +133,7 @@ public class MenuJobsTests
 	[Fact]
 	public void CancelWarmupReturnsToTheMainMenuKeepingWhatWasBought()
 	{
-		World.Start(Prefs("CREDITS=100", "UNLOCK_SHIELD_STATE=4"));
+		World.Start(World.Prefs("CREDITS=100", "UNLOCK_SHIELD_STATE=4"));
 		Warmup();
 		Scenes.Click("WarmupManager.BuyShield");
 		Scenes.Click("MenuManager.CancelWarmup");
@@ -174,7 +141,7 @@ public class MenuJobsTests
 		Assert.Same(MenuManager.singleton.mainMenuPanel, MenuManager.singleton.panelManager.CurrentPanel);
 		Assert.Equal(1, GameEngine.singleton.nbShields);
 		Assert.Equal(0, Store.singleton.credits);
-		string refused = Printed(() => Scenes.Click("WarmupManager.UnbuyShield"));
+		string refused = World.Output(() => Scenes.Click("WarmupManager.UnbuyShield"));
 		Assert.Contains("\"Trying to unbuy shield while it is impossible\"", refused);
 		Assert.Equal(0, Store.singleton.credits);
 	}
@@ -182,10 +149,10 @@ public class MenuJobsTests
 	[Fact]
 	public void FinishedGamesUnlockShieldThenMagnetThenMegaboostEachAnnouncedOnce()
 	{
-		string prefs = Prefs("CREDITS=5000");
+		string prefs = World.Prefs("CREDITS=5000");
 		World.Start(prefs);
 		World.Fly();
-		Abandon();
+		World.Abandon();
 		Assert.Equal(GameEngine.State.ScoreBoard, GameEngine.singleton.state);
 		Assert.True(NotificationList.singleton.shieldUnlockMessage.active);
 		Assert.Equal(UnlockSchemeManager.JUST_UNLOCKED, PlayerPrefs.GetInt(Parameters.UNLOCK_SHIELD_STATE));
@@ -195,14 +162,14 @@ public class MenuJobsTests
 		Assert.True(WarmupManager.singleton.magnetContainerTeased.active);
 		Scenes.Click("WarmupManager.BuyShield");
 		Scenes.Click("MenuManager.SkipWarmup");
-		Abandon();
+		World.Abandon();
 		Assert.False(NotificationList.singleton.shieldUnlockMessage.active);
 		Assert.True(NotificationList.singleton.magnetUnlockMessage.active);
 		Scenes.Click("MenuManager.PlayAgain");
 		CreditBonusManager.singleton.Reset();
 		Scenes.Click("WarmupManager.BuyMagnet");
 		Scenes.Click("MenuManager.SkipWarmup");
-		Abandon();
+		World.Abandon();
 		Assert.False(NotificationList.singleton.magnetUnlockMessage.active);
 		Assert.True(NotificationList.singleton.megaboostUnlockMessage.active);
 		Assert.Equal(UnlockSchemeManager.NORMAL, PlayerPrefs.GetInt(Parameters.UNLOCK_MAGNET_STATE));
@@ -212,13 +179,13 @@ public class MenuJobsTests
 	[Fact]
 	public void ToggleSoundAndHQAreSavedShownAndReportedWithTheirOwnValue()
 	{
-		string prefs = Prefs();
+		string prefs = World.Prefs();
 		World.Start(prefs);
 		Scenes.Click("MenuManager.ToggleSound");
 		Assert.False(AudioManager.singleton.soundOn);
 		Assert.All(AudioManager.singleton.GetComponentsInChildren<AudioSource>(), source => Assert.False(source.enabled));
 		Assert.Equal("Off", MenuManager.singleton.soundButton.StateName);
-		string reported = Printed(() => Scenes.Click("MenuManager.ToggleHQ"));
+		string reported = World.Output(() => Scenes.Click("MenuManager.ToggleHQ"));
 		Assert.True(FXManager.graphicsHQOn);
 		Assert.Equal("On", MenuManager.singleton.graphicsButton.StateName);
 		Assert.Equal(1, PlayerPrefs.GetInt(Parameters.GRAPHICS_HIGH));
@@ -232,7 +199,7 @@ public class MenuJobsTests
 	public void SocialAndMenuButtonsReachTheirServices()
 	{
 		World.Start();
-		string printed = Printed(() =>
+		string printed = World.Output(() =>
 		{
 			Scenes.Click("MenuManager.LoadOFDashboard");
 			Scenes.Click("MenuManager.HeyzapCheckinPlay");
@@ -268,17 +235,12 @@ public class MenuJobsTests
 	[Fact]
 	public void BackKeyDoesWhatEachStateAsks()
 	{
-		string notices = Prefs("7;*;*;*;A notice");
+		string notices = World.Prefs("7;*;*;*;A notice");
 		Environment.SetEnvironmentVariable("NOTIFICATION_URL", new Uri(notices).AbsoluteUri);
 		try
 		{
-			World.Start(Prefs("INGAME_NOTIFICATION_INDEX=1"));
-			// The notice file is read in the background: frames run until it is shown.
-			for (int frame = 0; frame < 300 && GameEngine.singleton.state != GameEngine.State.Notification; frame++)
-			{
-				Engine.Step();
-				System.Threading.Thread.Sleep(5);
-			}
+			World.Start(World.Prefs("INGAME_NOTIFICATION_INDEX=1"));
+			World.Fetched(() => GameEngine.singleton.state == GameEngine.State.Notification);
 		}
 		finally
 		{

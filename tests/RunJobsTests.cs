@@ -8,13 +8,6 @@ using Xunit;
 
 public class RunJobsTests
 {
-	internal static string Prefs(string text)
-	{
-		string file = Path.GetTempFileName();
-		File.WriteAllText(file, text);
-		return file;
-	}
-
 	/// <summary>Only empty, straight stretches and no zone troopers, so that a test places what it needs.</summary>
 	internal static void Calm()
 	{
@@ -32,49 +25,6 @@ public class RunJobsTests
 		TrooperManager.singleton.CreateTrooper(MainShip.singleton.GetDistance() - behind, speedLevel, TrooperManager.TrooperType.Easy);
 	}
 
-	internal static bool RunUntil(Func<bool> done, float seconds)
-	{
-		for (int frames = (int)(seconds / Time.deltaTime); frames > 0 && !done(); frames--)
-		{
-			Engine.Step();
-		}
-		return done();
-	}
-
-	/// <summary>Steps frames while the notice file is read in the background, 10 ms of real time a try.</summary>
-	internal static bool Fetched(Func<bool> done, int tries = 300)
-	{
-		for (; tries > 0 && !done(); tries--)
-		{
-			Engine.Step();
-			System.Threading.Thread.Sleep(10);
-		}
-		return done();
-	}
-
-	internal static string Output(Action action, bool errors = false)
-	{
-		StringWriter text = new StringWriter();
-		TextWriter old = errors ? Console.Error : Console.Out;
-		if (errors) Console.SetError(text); else Console.SetOut(text);
-		try
-		{
-			action();
-		}
-		finally
-		{
-			if (errors) Console.SetError(old); else Console.SetOut(old);
-		}
-		return text.ToString();
-	}
-
-	internal static void Abandon()
-	{
-		Scenes.Click("HUDManager.PauseGame");
-		Scenes.Click("MenuManager.AbandonGame");
-		World.Run(1);
-	}
-
 	[Fact]
 	public void TroopersChaseShowWarningsAndAreShakenOffOrBust()
 	{
@@ -87,31 +37,31 @@ public class RunJobsTests
 		Chaser(150, 0);
 		World.Run(0.5f);
 		Assert.True(hud.trooperRuler.active);
-		Assert.True(RunUntil(() => TrooperManager.singleton.troopersEscaped == 1, 8));
+		Assert.True(World.RunUntil(() => TrooperManager.singleton.troopersEscaped == 1, 8));
 		World.Run(1);
 		Assert.True(hud.trooperShakeOffLabel.GetComponent<SpriteText>().Visible);
 		Assert.False(hud.trooperRuler.active);
 
 		Input.SetTouch(-1);
 		Chaser(150, 1);
-		Assert.True(RunUntil(() => TrooperManager.singleton.closestTrooper && TrooperManager.singleton.closestTrooper.GetDistanceToShip() > -60, 8));
+		Assert.True(World.RunUntil(() => TrooperManager.singleton.closestTrooper && TrooperManager.singleton.closestTrooper.GetDistanceToShip() > -60, 8));
 		World.Run(0.1f);
 		Assert.NotEqual(hud.trooperDistanceStripesColorOff * 2, hud.trooperDistanceStripes.color);
-		Assert.True(RunUntil(() => BustingSequence.singleton.isActive, 8));
+		Assert.True(World.RunUntil(() => BustingSequence.singleton.isActive, 8));
 		Assert.True(TrooperManager.singleton.closestTrooper.busting);
-		Assert.True(RunUntil(() => GameEngine.singleton.state == GameEngine.State.Ending, 3));
+		Assert.True(World.RunUntil(() => GameEngine.singleton.state == GameEngine.State.Ending, 3));
 		Assert.Equal("busted", GameEngine.singleton.gameOverCause);
 	}
 
 	[Fact]
 	public void MegaboostCancelsBustingAndSmashesTroopersItCrosses()
 	{
-		World.Start(Prefs("EQUIPED_MEGABOOSTS=2\n"));
+		World.Start(World.Prefs("EQUIPED_MEGABOOSTS=2\n"));
 		Calm();
 		World.Fly();
 		World.Run(4);
 		Chaser(150, 1);
-		Assert.True(RunUntil(() => BustingSequence.singleton.isActive, 8));
+		Assert.True(World.RunUntil(() => BustingSequence.singleton.isActive, 8));
 		TrooperManager.singleton.CreateTrooper(MainShip.singleton.GetDistance() + 60, 0, TrooperManager.TrooperType.Easy);
 		World.Run(0.1f);
 		Input.SetKey(KeyCode.RightControl, true);
@@ -125,7 +75,7 @@ public class RunJobsTests
 		World.Run(1.5f);
 		Assert.True(MainShip.singleton.shipSpeed > 200);
 		Assert.Equal(1, engine.nbTroopersExploded);
-		Assert.True(RunUntil(() => !engine.megaboostActive, 3));
+		Assert.True(World.RunUntil(() => !engine.megaboostActive, 3));
 		Assert.True(engine.megaboostProtectionActive);
 		World.Run(1);
 		Assert.False(engine.megaboostProtectionActive);
@@ -139,7 +89,7 @@ public class RunJobsTests
 	[Fact]
 	public void PauseFromButtonBackKeyAndFocusThenResumeRestartLeaveAndAbandon()
 	{
-		World.Start(Prefs("EQUIPED_MAGNET=1\n"));
+		World.Start(World.Prefs("EQUIPED_MAGNET=1\n"));
 		Calm();
 		World.Fly();
 		World.Run(2);
@@ -153,7 +103,7 @@ public class RunJobsTests
 		Assert.Equal(paused, engine.gameTime);
 		Scenes.Click("MenuManager.ResumeGame");
 		Assert.Equal(GameEngine.State.InGame, engine.state);
-		Assert.Contains("not paused", Output(() => Scenes.Click("MenuManager.ResumeGame"), true));
+		Assert.Contains("not paused", World.Output(() => Scenes.Click("MenuManager.ResumeGame"), true));
 		Assert.Equal(GameEngine.State.InGame, engine.state);
 
 		Input.SetKey(KeyCode.Escape, true);
@@ -180,7 +130,7 @@ public class RunJobsTests
 
 		World.Fly();
 		World.Run(1);
-		Abandon();
+		World.Abandon();
 		Assert.Equal("abandon", engine.gameOverCause);
 		Assert.Equal(GameEngine.State.ScoreBoard, engine.state);
 	}
@@ -197,7 +147,7 @@ public class RunJobsTests
 		CreditBonusManager.singleton.CreateBonusAt(MainShip.singleton.GetDistance() + 60, angle, CreditBonusManager.CreditType.Credit_10);
 		World.Run(4);
 		Assert.Equal(20, Store.singleton.GetNewCredits());
-		string output = Output(Abandon);
+		string output = World.Output(World.Abandon);
 		GameEngine engine = GameEngine.singleton;
 		MenuManager menu = MenuManager.singleton;
 		int score = engine.lastScore;
@@ -218,7 +168,7 @@ public class RunJobsTests
 		Assert.Equal(GameEngine.State.Warmup, engine.state);
 		Scenes.Click("MenuManager.SkipWarmup");
 		World.Run(1);
-		Abandon();
+		World.Abandon();
 		Assert.True(engine.lastScore < score);
 		Assert.Equal(score, PlayerPrefs.GetInt("BEST_SCORE"));
 		Assert.Equal(Tools.ConvertToKm(score), menu.bestScoreLabels[0].Text);
@@ -237,10 +187,10 @@ public class RunJobsTests
 		World.Run(4);
 		Input.SetTouch(400);
 		Chaser(150, 0);
-		string output = Output(() => Assert.True(RunUntil(() => PlayerPrefs.HasKey("ACH_1TrooperEscape"), 8)));
+		string output = World.Output(() => Assert.True(World.RunUntil(() => PlayerPrefs.HasKey("ACH_1TrooperEscape"), 8)));
 		Assert.Contains("OpenFeintFacade.UnlockAchievement 1585782", output);
 		Assert.Equal(1, PlayerPrefs.GetInt("ACH_1TrooperEscape"));
-		Abandon();
+		World.Abandon();
 		NotificationList list = NotificationList.singleton;
 		Assert.Equal("1/2", list.counterLabel.Text);
 		Assert.True(list.shieldUnlockMessage.active);
@@ -256,9 +206,9 @@ public class RunJobsTests
 		Scenes.Click("MenuManager.SkipWarmup");
 		World.Run(4);
 		Chaser(150, 0);
-		output = Output(() => Assert.True(RunUntil(() => TrooperManager.singleton.troopersEscaped == 1, 8)));
+		output = World.Output(() => Assert.True(World.RunUntil(() => TrooperManager.singleton.troopersEscaped == 1, 8)));
 		Assert.DoesNotContain("UnlockAchievement", output);
-		Abandon();
+		World.Abandon();
 		Assert.False(list.unlockAchievementObject.active);
 	}
 
@@ -272,7 +222,7 @@ public class RunJobsTests
 		{
 			File.WriteAllText(notices, "3;G;*;*;Old news\n");
 			World.Start(prefs);
-			Assert.True(Fetched(() => PlayerPrefs.HasKey("INGAME_NOTIFICATION_INDEX")));
+			Assert.True(World.Fetched(() => PlayerPrefs.HasKey("INGAME_NOTIFICATION_INDEX")));
 			Assert.Equal(GameEngine.State.MainMenu, GameEngine.singleton.state);
 			Assert.Equal(3, PlayerPrefs.GetInt("INGAME_NOTIFICATION_INDEX"));
 
@@ -280,7 +230,7 @@ public class RunJobsTests
 			World.Start(prefs);
 			NotificationDisplayer displayer = NotificationDisplayer.singleton;
 			MenuManager menu = MenuManager.singleton;
-			Assert.True(Fetched(() => GameEngine.singleton.state == GameEngine.State.Notification));
+			Assert.True(World.Fetched(() => GameEngine.singleton.state == GameEngine.State.Notification));
 			Assert.Same(menu.notificationPanel, menu.panelManager.CurrentPanel);
 			Assert.Equal("First\nnews", displayer.message.Text);
 			Assert.False(displayer.urlButton.gameObject.active);
@@ -288,7 +238,7 @@ public class RunJobsTests
 			Assert.Equal("Second news", displayer.message.Text);
 			Assert.True(displayer.urlButton.gameObject.active);
 			Assert.Equal(4, PlayerPrefs.GetInt("INGAME_NOTIFICATION_INDEX"));
-			Assert.Contains("https://example.com/x", Output(() => Scenes.Click("NotificationDisplayer.GoToURL")));
+			Assert.Contains("https://example.com/x", World.Output(() => Scenes.Click("NotificationDisplayer.GoToURL")));
 			Scenes.Click("NotificationDisplayer.NotNow");
 			Assert.Equal(GameEngine.State.MainMenu, GameEngine.singleton.state);
 			Assert.Same(menu.mainMenuPanel, menu.panelManager.CurrentPanel);
@@ -296,7 +246,7 @@ public class RunJobsTests
 
 			Scenes.Click("MenuManager.StartGame");
 			Scenes.Click("MenuManager.CancelWarmup");
-			Assert.False(Fetched(() => GameEngine.singleton.state == GameEngine.State.Notification, 50));
+			Assert.False(World.Fetched(() => GameEngine.singleton.state == GameEngine.State.Notification, 50));
 			Assert.Equal(GameEngine.State.MainMenu, GameEngine.singleton.state);
 		}
 		finally

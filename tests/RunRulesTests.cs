@@ -12,15 +12,15 @@ public class RunRulesTests
 	[InlineData(2, 3.5f)]
 	public void BustingLastsLongerWhileAMegaboostIsLeft(int megaboosts, float duration)
 	{
-		World.Start(RunJobsTests.Prefs("EQUIPED_MEGABOOSTS=" + megaboosts + "\n"));
+		World.Start(World.Prefs("EQUIPED_MEGABOOSTS=" + megaboosts + "\n"));
 		RunJobsTests.Calm();
 		World.Fly();
 		World.Run(4);
 		RunJobsTests.Chaser(150, 1);
-		Assert.True(RunJobsTests.RunUntil(() => BustingSequence.singleton.isActive, 8));
+		Assert.True(World.RunUntil(() => BustingSequence.singleton.isActive, 8));
 		float start = GameEngine.singleton.gameTime;
 		Assert.Equal(duration, BustingSequence.singleton.bustingDuration);
-		Assert.True(RunJobsTests.RunUntil(() => GameEngine.singleton.state == GameEngine.State.Ending, 5));
+		Assert.True(World.RunUntil(() => GameEngine.singleton.state == GameEngine.State.Ending, 5));
 		Assert.Equal("busted", GameEngine.singleton.gameOverCause);
 		Assert.InRange(GameEngine.singleton.gameTime - start, duration, duration + 0.1f);
 	}
@@ -31,7 +31,7 @@ public class RunRulesTests
 	[InlineData("already boosting", 2, 1)]
 	public void MegaboostIsRefusedOutsidePlayWithNoneLeftOrWhileBoosting(string situation, int equipped, int left)
 	{
-		World.Start(RunJobsTests.Prefs("EQUIPED_MEGABOOSTS=" + equipped + "\n"));
+		World.Start(World.Prefs("EQUIPED_MEGABOOSTS=" + equipped + "\n"));
 		RunJobsTests.Calm();
 		Scenes.Click("MenuManager.StartGame");
 		if (situation != "warmup")
@@ -64,7 +64,7 @@ public class RunRulesTests
 		Assert.Equal(cause, engine.gameOverCause);
 		Assert.Equal(duration, EndingManager.singleton.endingDuration);
 
-		string errors = RunJobsTests.Output(() => engine.Busted(), true);
+		string errors = World.Output(() => engine.Busted(), true);
 		Assert.Contains("Double game ending : " + cause + " + busted", errors);
 		Assert.Equal(cause, engine.gameOverCause);
 		Assert.Equal(playTime, PlayerPrefs.GetInt("PLAY_TIME"));
@@ -80,7 +80,7 @@ public class RunRulesTests
 	[InlineData(400, 500, false)]
 	public void TheBestScoreIsReplacedOnlyWhenBeaten(int score, int best, bool message)
 	{
-		World.Start(RunJobsTests.Prefs("BEST_SCORE=500\n"));
+		World.Start(World.Prefs("BEST_SCORE=500\n"));
 		MenuManager.singleton.UpdateScore(score, true);
 		Assert.Equal(best, PlayerPrefs.GetInt("BEST_SCORE"));
 		Assert.Equal(Tools.ConvertToKm(best), MenuManager.singleton.bestScoreLabels[0].Text);
@@ -117,7 +117,7 @@ public class RunRulesTests
 		RunJobsTests.Calm();
 		World.Fly();
 		Input.SetTouch(400);
-		Assert.True(RunJobsTests.RunUntil(() => MainShip.singleton.GetDistance() > 3000, 60));
+		Assert.True(World.RunUntil(() => MainShip.singleton.GetDistance() > 3000, 60));
 		Assert.False(PlayerPrefs.HasKey("ACH_5km"));
 		if (slowDownOnce)
 		{
@@ -125,7 +125,7 @@ public class RunRulesTests
 			World.Run(0.5f);
 			Input.SetTouch(400);
 		}
-		Assert.True(RunJobsTests.RunUntil(() => MainShip.singleton.GetDistance() > 10000, 80));
+		Assert.True(World.RunUntil(() => MainShip.singleton.GetDistance() > 10000, 80));
 		World.Run(0.1f);
 		Assert.Equal(1, PlayerPrefs.GetInt("ACH_5km"));
 		Assert.Equal(1, PlayerPrefs.GetInt("ACH_10km"));
@@ -154,8 +154,8 @@ public class RunRulesTests
 		Environment.SetEnvironmentVariable("NOTIFICATION_URL", new Uri(notices).AbsoluteUri);
 		try
 		{
-			World.Start(RunJobsTests.Prefs("INGAME_NOTIFICATION_INDEX=2\n" + prefs));
-			Assert.True(RunJobsTests.Fetched(() => GameEngine.singleton.state == GameEngine.State.Notification));
+			World.Start(World.Prefs("INGAME_NOTIFICATION_INDEX=2\n" + prefs));
+			Assert.True(World.Fetched(() => GameEngine.singleton.state == GameEngine.State.Notification));
 			Assert.Equal(shown, NotificationDisplayer.singleton.message.Text);
 		}
 		finally
