@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		public float length;
 	}
 
 	public class AudioListener : Behaviour
@@ -20,7 +19,6 @@ namespace UnityEngine
 		public float volume = 1;
 		public float pitch = 1;
 		public bool loop;
-		public bool mute;
 		public bool isPlaying;
 		public AudioClip lastOneShot;
 
@@ -133,10 +131,6 @@ namespace UnityEngine
 			}
 			set { ownMaterial = value; }
 		}
-	}
-
-	public class MeshRenderer : Renderer
-	{
 	}
 
 	/// <summary>Shader globals, kept as set.</summary>

@@ -302,7 +302,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+		private static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			Routine r = new Routine();
 			r.owner = owner;
@@ -313,12 +313,6 @@ namespace UnityEngine
 			{
 				routines.Add(r);
 			}
-			return new Coroutine();
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			routines.RemoveAll(r => r.owner == owner);
 		}
 
 		private static void RunRoutines()
@@ -374,10 +368,6 @@ namespace UnityEngine
 				return;
 			}
 		}
-	}
-
-	public sealed class Coroutine
-	{
 	}
 
 	public class AsyncOperation

@@ -1,4 +1,4 @@
-// Stand-in for Unity's math types (Vector2/3/4, Quaternion, Matrix4x4, Color, Bounds, Mathf, Random), written from the game's call sites.
+// Stand-in for Unity's math types (Vector3/4, Quaternion, Matrix4x4, Color, Bounds, Mathf), written from the game's call sites.
 // Conventions are Unity's: left-handed axes (right = +x, up = +y, forward = +z), angles in degrees for
 // Euler and AngleAxis, and Euler(x, y, z) turning about z first, then x, then y.
 
@@ -6,27 +6,6 @@ using System;
 
 namespace UnityEngine
 {
-	public struct Vector2
-	{
-		public float x;
-		public float y;
-
-		public Vector2(float x, float y)
-		{
-			this.x = x;
-			this.y = y;
-		}
-
-		public static implicit operator Vector2(Vector3 v)
-		{
-			return new Vector2(v.x, v.y);
-		}
-
-		public static implicit operator Vector3(Vector2 v)
-		{
-			return new Vector3(v.x, v.y, 0f);
-		}
-	}
 
 	public struct Vector3
 	{
@@ -418,46 +397,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Shortest-path spherical interpolation; t is clamped to [0, 1].
-		/// </summary>
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			double ax = a.x, ay = a.y, az = a.z, aw = a.w;
-			double bx = b.x, by = b.y, bz = b.z, bw = b.w;
-			double na = Math.Sqrt(ax * ax + ay * ay + az * az + aw * aw);
-			double nb = Math.Sqrt(bx * bx + by * by + bz * bz + bw * bw);
-			if (na <= 0.0 || nb <= 0.0)
-			{
-				return identity;
-			}
-			ax /= na; ay /= na; az /= na; aw /= na;
-			bx /= nb; by /= nb; bz /= nb; bw /= nb;
-			double cos = ax * bx + ay * by + az * bz + aw * bw;
-			if (cos < 0.0)
-			{
-				bx = -bx; by = -by; bz = -bz; bw = -bw;
-				cos = -cos;
-			}
-			double ka, kb;
-			if (cos > 0.9999)
-			{
-				ka = 1.0 - t;
-				kb = t;
-			}
-			else
-			{
-				double theta = Math.Acos(Math.Min(cos, 1.0));
-				double sin = Math.Sin(theta);
-				ka = Math.Sin((1.0 - t) * theta) / sin;
-				kb = Math.Sin(t * theta) / sin;
-			}
-			double rx = ka * ax + kb * bx, ry = ka * ay + kb * by, rz = ka * az + kb * bz, rw = ka * aw + kb * bw;
-			double nr = Math.Sqrt(rx * rx + ry * ry + rz * rz + rw * rw);
-			return new Quaternion((float)(rx / nr), (float)(ry / nr), (float)(rz / nr), (float)(rw / nr));
-		}
-
-		/// <summary>
 		/// The unit quaternion of the rotation matrix whose columns are the orthonormal axes r, u, f.
 		/// </summary>
 		private static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
@@ -589,34 +528,6 @@ namespace UnityEngine
 			return new Vector4(this[0, column], this[1, column], this[2, column], this[3, column]);
 		}
 
-		/// <summary>
-		/// Translation * rotation * scale: a point is scaled, then rotated, then moved by pos.
-		/// </summary>
-		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-		{
-			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-			float k = n > 0f ? 2f / n : 0f;
-			float xx = q.x * q.x * k, yy = q.y * q.y * k, zz = q.z * q.z * k;
-			float xy = q.x * q.y * k, xz = q.x * q.z * k, yz = q.y * q.z * k;
-			float wx = q.w * q.x * k, wy = q.w * q.y * k, wz = q.w * q.z * k;
-
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = (1f - yy - zz) * s.x;
-			m.m10 = (xy + wz) * s.x;
-			m.m20 = (xz - wy) * s.x;
-			m.m01 = (xy - wz) * s.y;
-			m.m11 = (1f - xx - zz) * s.y;
-			m.m21 = (yz + wx) * s.y;
-			m.m02 = (xz + wy) * s.z;
-			m.m12 = (yz - wx) * s.z;
-			m.m22 = (1f - xx - yy) * s.z;
-			m.m03 = pos.x;
-			m.m13 = pos.y;
-			m.m23 = pos.z;
-			m.m33 = 1f;
-			return m;
-		}
-
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
 			Matrix4x4 m = new Matrix4x4();
@@ -628,40 +539,6 @@ namespace UnityEngine
 				}
 			}
 			return m;
-		}
-
-		/// <summary>
-		/// The full projective transform of the point (divided by the resulting w).
-		/// </summary>
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			float px = m00 * p.x + m01 * p.y + m02 * p.z + m03;
-			float py = m10 * p.x + m11 * p.y + m12 * p.z + m13;
-			float pz = m20 * p.x + m21 * p.y + m22 * p.z + m23;
-			float pw = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			return new Vector3(px / pw, py / pw, pz / pw);
-		}
-
-		/// <summary>
-		/// The affine transform of the point (the bottom row is ignored).
-		/// </summary>
-		public Vector3 MultiplyPoint3x4(Vector3 p)
-		{
-			return new Vector3(
-				m00 * p.x + m01 * p.y + m02 * p.z + m03,
-				m10 * p.x + m11 * p.y + m12 * p.z + m13,
-				m20 * p.x + m21 * p.y + m22 * p.z + m23);
-		}
-
-		/// <summary>
-		/// The direction transformed by the upper 3x3 part (no translation).
-		/// </summary>
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z,
-				m10 * v.x + m11 * v.y + m12 * v.z,
-				m20 * v.x + m21 * v.y + m22 * v.z);
 		}
 
 		/// <summary>
@@ -764,10 +641,6 @@ namespace UnityEngine
 		public static Color black => new Color(0f, 0f, 0f, 1f);
 		public static Color clear => new Color(0f, 0f, 0f, 0f);
 		public static Color red => new Color(1f, 0f, 0f, 1f);
-		public static Color green => new Color(0f, 1f, 0f, 1f);
-		public static Color blue => new Color(0f, 0f, 1f, 1f);
-		public static Color yellow => new Color(1f, 0.92f, 0.016f, 1f);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
 
 		/// <summary>
 		/// Component-wise blend, alpha included; t is clamped to [0, 1].
@@ -994,26 +867,6 @@ namespace UnityEngine
 			return MathF.Tan(f);
 		}
 
-		public static float Asin(float f)
-		{
-			return MathF.Asin(f);
-		}
-
-		public static float Acos(float f)
-		{
-			return MathF.Acos(f);
-		}
-
-		public static float Atan(float f)
-		{
-			return MathF.Atan(f);
-		}
-
-		public static float Atan2(float y, float x)
-		{
-			return MathF.Atan2(y, x);
-		}
-
 		public static float Sqrt(float f)
 		{
 			return MathF.Sqrt(f);
@@ -1022,11 +875,6 @@ namespace UnityEngine
 		public static float Pow(float f, float p)
 		{
 			return MathF.Pow(f, p);
-		}
-
-		public static float Exp(float power)
-		{
-			return MathF.Exp(power);
 		}
 
 		/// <summary>
@@ -1042,19 +890,9 @@ namespace UnityEngine
 			return MathF.Floor(f);
 		}
 
-		public static float Ceil(float f)
-		{
-			return MathF.Ceiling(f);
-		}
-
 		public static int FloorToInt(float f)
 		{
 			return (int)MathF.Floor(f);
-		}
-
-		public static int CeilToInt(float f)
-		{
-			return (int)MathF.Ceiling(f);
 		}
 
 		/// <summary>
@@ -1098,56 +936,6 @@ namespace UnityEngine
 			long lower = upper > 1 ? upper >> 1 : 1;
 			long result = (value - lower < upper - value) ? lower : upper;
 			return result > int.MaxValue ? 1 << 30 : (int)result;
-		}
-
-		/// <summary>
-		/// t wrapped into [0, length).
-		/// </summary>
-		public static float Repeat(float t, float length)
-		{
-			return Clamp(t - MathF.Floor(t / length) * length, 0f, length);
-		}
-
-		/// <summary>
-		/// t bounced back and forth between 0 and length.
-		/// </summary>
-		public static float PingPong(float t, float length)
-		{
-			t = Repeat(t, length * 2f);
-			return length - Math.Abs(t - length);
-		}
-
-		/// <summary>
-		/// The shortest signed turn from current to target, in degrees, in (-180, 180].
-		/// </summary>
-		public static float DeltaAngle(float current, float target)
-		{
-			float delta = Repeat(target - current, 360f);
-			if (delta > 180f)
-			{
-				delta -= 360f;
-			}
-			return delta;
-		}
-
-		/// <summary>
-		/// current moved toward target by at most maxDelta, never past it.
-		/// </summary>
-		public static float MoveTowards(float current, float target, float maxDelta)
-		{
-			if (Math.Abs(target - current) <= maxDelta)
-			{
-				return target;
-			}
-			return current + Sign(target - current) * maxDelta;
-		}
-
-		/// <summary>
-		/// Equal within a relative tolerance of 1e-6 (or a few float epsilons near zero).
-		/// </summary>
-		public static bool Approximately(float a, float b)
-		{
-			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
 		}
 
 		/// <summary>
@@ -1195,57 +983,4 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>
-	/// Random numbers from one shared generator.
-	/// </summary>
-	public static class Random
-	{
-		private static int currentSeed = Environment.TickCount;
-		private static System.Random generator = new System.Random(currentSeed);
-
-		/// <summary>
-		/// Setting it restarts the generator from that seed.
-		/// </summary>
-		public static int seed
-		{
-			get
-			{
-				return currentSeed;
-			}
-			set
-			{
-				currentSeed = value;
-				generator = new System.Random(value);
-			}
-		}
-
-		/// <summary>
-		/// In [0, 1], both ends included.
-		/// </summary>
-		public static float value => (float)(generator.Next() / (double)(int.MaxValue - 1));
-
-		/// <summary>
-		/// In [min, max], both ends included.
-		/// </summary>
-		public static float Range(float min, float max)
-		{
-			return min + (max - min) * value;
-		}
-
-		/// <summary>
-		/// In [min, max): max is excluded. Equal bounds give min; with min above max the result lies in (max, min].
-		/// </summary>
-		public static int Range(int min, int max)
-		{
-			if (min < max)
-			{
-				return generator.Next(min, max);
-			}
-			if (min == max)
-			{
-				return min;
-			}
-			return min - generator.Next(0, min - max);
-		}
-	}
 }

@@ -211,11 +211,6 @@ namespace UnityEngine
 			Engine.DestroyLater(obj, Time.time + delay);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			Destroy(obj);
-		}
-
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = new List<Object>();
@@ -240,11 +235,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] found = FindObjectsOfType(type);
-			return found.Length == 0 ? null : found[0];
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
@@ -263,10 +253,6 @@ namespace UnityEngine
 		internal bool activeSelf = true;
 		internal bool isPrefab;
 		private readonly Transform ownTransform;
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		public GameObject(string name)
 		{
@@ -338,12 +324,6 @@ namespace UnityEngine
 			return (T)GetComponent(typeof(T));
 		}
 
-		public T GetComponentInChildren<T>() where T : Component
-		{
-			T[] found = GetComponentsInChildren<T>();
-			return found.Length == 0 ? null : found[0];
-		}
-
 		public T[] GetComponentsInChildren<T>() where T : Component
 		{
 			return GetComponentsInChildren<T>(false);
@@ -383,27 +363,6 @@ namespace UnityEngine
 		public Animation animation
 		{
 			get { return GetComponent<Animation>(); }
-		}
-
-		public AudioSource audio
-		{
-			get { return GetComponent<AudioSource>(); }
-		}
-
-		public Camera camera
-		{
-			get { return GetComponent<Camera>(); }
-		}
-
-		public void SendMessage(string message)
-		{
-			foreach (Component c in components.ToArray())
-			{
-				if (c is MonoBehaviour)
-				{
-					Engine.Send((MonoBehaviour)c, message);
-				}
-			}
 		}
 
 		public static GameObject Find(string name)
@@ -463,16 +422,6 @@ namespace UnityEngine
 			get { return owner.animation; }
 		}
 
-		public AudioSource audio
-		{
-			get { return owner.audio; }
-		}
-
-		public Camera camera
-		{
-			get { return owner.camera; }
-		}
-
 		public Component GetComponent(Type type)
 		{
 			return owner.GetComponent(type);
@@ -483,11 +432,6 @@ namespace UnityEngine
 			return owner.GetComponent<T>();
 		}
 
-		public T GetComponentInChildren<T>() where T : Component
-		{
-			return owner.GetComponentInChildren<T>();
-		}
-
 		public T[] GetComponentsInChildren<T>() where T : Component
 		{
 			return owner.GetComponentsInChildren<T>();
@@ -496,11 +440,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
 		{
 			return owner.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string message)
-		{
-			owner.SendMessage(message);
 		}
 
 		internal virtual void MarkDestroyed()
@@ -526,24 +465,10 @@ namespace UnityEngine
 	{
 		internal bool started;
 
-		public Coroutine StartCoroutine(IEnumerator routine)
-		{
-			return Engine.StartCoroutine(this, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			Engine.InvokeLater(this, methodName, Time.time + time);
 		}
 
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 }
