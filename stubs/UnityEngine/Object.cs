@@ -117,16 +117,15 @@ namespace UnityEngine
 			return copy;
 		}
 
-		// Copies what Unity would serialize: public or [SerializeField] fields of serializable types,
-		// with references into the copied hierarchy pointing at the copies.
+		// Copies what Unity would serialize: public fields of serializable types, with references into
+		// the copied hierarchy pointing at the copies.
 		private static void CopyFields(Component source, Component copy, Dictionary<Object, Object> map)
 		{
 			for (Type t = source.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
 			{
-				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 				{
-					bool serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && (field.Attributes & FieldAttributes.NotSerialized) == 0 && !field.IsInitOnly;
-					if (serialized && IsSerializable(field.FieldType))
+					if (!field.IsInitOnly && IsSerializable(field.FieldType))
 					{
 						field.SetValue(copy, Remap(field.GetValue(source), map));
 					}
@@ -235,11 +234,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute
-	{
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
