@@ -56,6 +56,7 @@ public class TunnelManager : MonoBehaviour {
 			sectionArray = new VirtualTunnelSection[nbSections];
 		}
 		pendingQueue.Clear();
+		lastBendPatternSection = -1;
 
 		// Starts at the last slot because the first section sits at distance -sectionLength, which
 		// maps to index Length-1.

@@ -170,4 +170,20 @@ public class FlightRulesTests
 		Assert.Equal(lateral, ai.GetLateral());
 		Assert.True(ai.GetTurboSpeed());
 	}
+
+	[Fact]
+	public void ARestartedTunnelTakesBendPatternsFromItsStartAgain()
+	{
+		FlightJobsTests.FlyQuiet();
+		World.Run(5);
+		TunnelManager tunnel = TunnelManager.singleton;
+		tunnel.AddPendingTunnelSection(null, 0.5f, 0, tunnel.GetNextFreeSection());
+		Scenes.Click("HUDManager.PauseGame");
+		string errors = World.Output(() =>
+		{
+			Scenes.Click("MenuManager.RestartGame");
+			tunnel.AddPendingTunnelSection(null, 0.5f, 0, tunnel.GetNextFreeSection());
+		}, true);
+		Assert.DoesNotContain("Placing a bend pattern before another", errors);
+	}
 }
