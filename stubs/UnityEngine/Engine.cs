@@ -59,19 +59,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>Marks a GameObject made by a scene as a prefab asset: it stays out of the frame loop.</summary>
-		public static T Prefab<T>(T prefab) where T : Object
-		{
-			GameObject go = prefab is Component ? ((Component)(Object)prefab).gameObject : (GameObject)(Object)prefab;
-			MarkPrefab(go);
-			return prefab;
-		}
-
-		private static void MarkPrefab(GameObject go)
+		public static void Prefab(GameObject go)
 		{
 			go.isPrefab = true;
 			foreach (Transform child in go.transform.children)
 			{
-				MarkPrefab(child.gameObject);
+				Prefab(child.gameObject);
 			}
 		}
 
