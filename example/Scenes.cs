@@ -59,16 +59,7 @@ public static class Scenes
 		Add<Parameters>("Parameters");
 		MenuManager menu = Add<MenuManager>("MenuManager");
 		menu.endMenuCreditsEarnedObject = Blank("endMenuCreditsEarnedObject", Blank("scoreboard", menu.transform).transform).transform;
-		Add<MenuLanguage>("MenuLanguage");
-		// As the scene holds them: the main menu panel shown, the others put away.
-		after = () =>
-		{
-			foreach (UIPanel panel in new[] { menu.warmupPanel, menu.pausePanel, menu.gameoverPanel, menu.notificationPanel })
-			{
-				panel.gameObject.SetActiveRecursively(false);
-			}
-			menu.LoadMainPanel();
-		};
+		Add<MenuLanguage>("MenuLanguage").mainMenuLoadingLabel = (menu.loadingLabel = Blank("loadingLabel", menu.transform)).AddComponent<SpriteText>();
 	}
 
 	private static void Managers()
@@ -106,7 +97,7 @@ public static class Scenes
 		texts.ingameBustedLabel = (hud.gameOverOnBustedLabel = Blank("gameOverOnBustedLabel", hud.transform)).AddComponent<SpriteText>();
 		texts.ingameSpeedUpLabel = (hud.speedupLabel = Blank("speedupLabel", hud.transform)).AddComponent<SpriteText>();
 		hud.speedupLabel.active = false;
-		Add<WarmupManager>("WarmupManager");
+		WarmupManager shop = Add<WarmupManager>("WarmupManager");
 		Add<FXManager>("FXManager");
 		Add<GameEngine>("GameEngine");
 		Add<MainShip>("MainShip");
@@ -151,6 +142,101 @@ public static class Scenes
 		zones.speedChangeList = new SpeedChange[] { NewSpeed(0, 0, 80, 120), NewSpeed(1000, 1500, 100, 150) };
 
 		Patterns.Fill(Add<PatternManager>("PatternManager"), null);
+		after = () => Place(shop, hud, texts);
+	}
+
+	/// <summary>
+	/// Puts each label and counter inside the object that the game shows or hides for it, going by its
+	/// name, then sets the panels as the scene holds them: the main menu panel shown, the others put away.
+	/// </summary>
+	private static void Place(WarmupManager shop, HUDManager hud, GameLanguage texts)
+	{
+		MenuManager menu = MenuManager.singleton;
+		MenuLanguage menuTexts = MenuLanguage.singleton;
+		NotificationList notices = NotificationList.singleton;
+		TutorialManager tutorial = TutorialManager.singleton;
+		string[,] panels = { { "mainMenu", "mainMenuPanel" }, { "warmupMenu", "warmupPanel" }, { "pauseMenu", "pausePanel" }, { "endMenu", "gameoverPanel" }, { "notification", "notificationPanel" } };
+		foreach (FieldInfo field in typeof(MenuLanguage).GetFields())
+		{
+			for (int i = 0; i < panels.GetLength(0); i++)
+			{
+				if (field.Name.StartsWith(panels[i, 0]))
+				{
+					Into(menu, panels[i, 1], menuTexts, field.Name);
+				}
+			}
+		}
+		Into(menu, "newHighscoreMessage", menuTexts, "endMenuNewBestScoreLabel");
+		Into(notices, "unlockAchievementObject", notices, "achievementLabel");
+		Into(menu, "gameoverPanel", menu, "newHighscoreMessage", "newCreditsLabel");
+		Into(menu, "gameoverPanel", notices, "unlockAchievementObject", "counterLabel", "arrowLeft", "arrowRight");
+		Into(shop, "tapPointsDisplayer", shop, "tapPointsLabel");
+		foreach (string item in new[] { "Shield", "Magnet", "Megaboost" })
+		{
+			string part = item.ToLower();
+			Into(notices, part + "UnlockMessage", menuTexts, "endMenu" + item + "UnlockLabel");
+			Into(menu, "gameoverPanel", notices, part + "UnlockMessage");
+			Into(shop, part + "StatusActive", texts, "warmup" + item + "ActiveLabel");
+			Into(shop, part + "StatusInactive", texts, "warmup" + item + "InactiveLabel");
+			Into(shop, part + "StatusMaxCharges", texts, "warmup" + item + "FullLabel");
+			Into(shop, part + "StatusNew", texts, "warmup" + item + "NewEquipmentLabel");
+			Into(shop, part + "ContainerTeased", texts, "warmup" + item + "TeaseLabel");
+			Into(shop, part + "ContainerUnlocked", texts, "warmup" + item + "Title_line1", "warmup" + item + "Title_line2", "warmup" + item + "Help_line1", "warmup" + item + "Help_line2");
+			Into(shop, part + "ContainerUnlocked", shop, part + "StatusActive", part + "StatusInactive", part + "StatusMaxCharges", part + "StatusNew",
+				part + "PlusButton", part + "MinusButton", part + "CountLabel", part + "PriceLabel");
+		}
+		// What is left of the shop (its containers, buttons and banner) is in the warmup panel.
+		foreach (Transform part in shop.transform)
+		{
+			part.parent = menu.warmupPanel.transform;
+		}
+		foreach (string hint in new[] { "Tilt", "Touch", "Incapacitor" })
+		{
+			Into(tutorial, "tuto" + hint, texts, "tutorial" + hint + "Label");
+		}
+		foreach (string[] item in new[] { new[] { "shield", "Shield" }, new[] { "booster", "Megaboost" } })
+		{
+			Into(hud, item[0] + "StatusActive", texts, "ingame" + item[1] + "ActiveLabel");
+			Into(hud, item[0] + "StatusInactive", texts, "ingame" + item[1] + "InactiveLabel");
+			Into(hud, item[0] + "StatusCharging", texts, "ingame" + item[1] + "ChargingLabel", "ingame" + item[1] + "CooldownLabel");
+			Into(hud, item[0] + "HudContainer", hud, item[0] + "StatusActive", item[0] + "StatusInactive");
+		}
+		Into(hud, "shieldHudContainer", hud, "shieldStatusCharging", "shieldCounter", "shieldChargingCountdown");
+		Into(hud, "boosterHudContainer", hud, "megaboostCounterLabel");
+		// The HUD root, which the HUD hides, holds the containers, the hints and the megaboost's charging
+		// status, which the game never shows.
+		Into(hud, "hudGameObject", hud, "shieldHudContainer", "boosterHudContainer", "boosterStatusCharging");
+		Into(hud, "hudGameObject", tutorial, "tutoTilt", "tutoTouch", "tutoIncapacitor");
+		foreach (UIPanel panel in new[] { menu.warmupPanel, menu.pausePanel, menu.gameoverPanel, menu.notificationPanel })
+		{
+			menu.panelManager.BringIn(panel);
+		}
+		menu.LoadMainPanel();
+	}
+
+	/// <summary>Moves owner's named labels or objects into holder's named object; inside a hidden one they are hidden.</summary>
+	private static void Into(object holder, string container, object owner, params string[] parts)
+	{
+		GameObject box = Part(holder, container);
+		foreach (string name in parts)
+		{
+			GameObject part = Part(owner, name);
+			if (box && part)
+			{
+				part.transform.parent = box.transform;
+				if (!box.active)
+				{
+					part.SetActiveRecursively(false);
+				}
+			}
+		}
+	}
+
+	private static GameObject Part(object owner, string name)
+	{
+		FieldInfo field = owner.GetType().GetField(name);
+		object value = field == null ? null : field.GetValue(owner);
+		return value is Component ? ((Component)value).gameObject : value as GameObject;
 	}
 
 	private static void TunnelWorld()

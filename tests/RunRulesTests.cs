@@ -82,6 +82,7 @@ public class RunRulesTests
 	{
 		World.Start(World.Prefs("BEST_SCORE=500\n"));
 		MenuManager.singleton.UpdateScore(score, true);
+		MenuManager.singleton.LoadGameoverMenu();
 		Assert.Equal(best, PlayerPrefs.GetInt("BEST_SCORE"));
 		Assert.Equal(Tools.ConvertToKm(best), MenuManager.singleton.bestScoreLabels[0].Text);
 		Assert.Equal(message, MenuManager.singleton.newHighscoreMessage.active);

@@ -1,5 +1,5 @@
 // Stand-in for the EZ GUI UI library: UIPanel, UIBistateInteractivePanel, UIPanelManager and
-// UIManager. Written from the game's call sites only; a panel is shown by activating its tree.
+// UIManager. Written from the game's call sites only; a panel is shown by activating the objects it showed.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -38,8 +38,9 @@ public class UIBistateInteractivePanel : UIPanel
 }
 
 /// <summary>
-/// Shows one panel at a time: BringIn activates the panel's tree and deactivates the tree of the
-/// panel shown before; Dismiss deactivates the current one and leaves none.
+/// Shows one panel at a time: BringIn puts away the panel shown before, hiding what it showed, and
+/// shows again what the panel showed when it was put away, and what the game showed in it meanwhile;
+/// what the game hid stays hidden. Dismiss puts away the current one and leaves none.
 /// </summary>
 public class UIPanelManager : MonoBehaviour
 {
@@ -56,17 +57,39 @@ public class UIPanelManager : MonoBehaviour
 	public void BringIn(UIPanel panel)
 	{
 		if (currentPanel != null && currentPanel != panel)
-			currentPanel.gameObject.SetActiveRecursively(false);
+			PutAway(currentPanel.transform);
 		currentPanel = panel;
 		if (panel != null)
-			panel.gameObject.SetActiveRecursively(true);
+		{
+			panel.gameObject.active = true;
+			ShowAgain(panel.transform);
+		}
 	}
 
 	public void Dismiss()
 	{
 		if (currentPanel != null)
-			currentPanel.gameObject.SetActiveRecursively(false);
+			PutAway(currentPanel.transform);
 		currentPanel = null;
+	}
+
+	private static void PutAway(Transform t)
+	{
+		if (t.gameObject.active)
+		{
+			t.gameObject.active = false;
+			t.gameObject.awayWithPanel = true;
+		}
+		foreach (Transform child in t)
+			PutAway(child);
+	}
+
+	private static void ShowAgain(Transform t)
+	{
+		if (t.gameObject.awayWithPanel)
+			t.gameObject.active = true;
+		foreach (Transform child in t)
+			ShowAgain(child);
 	}
 }
 

@@ -245,6 +245,8 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelf = true;
+		/// <summary>Hidden by a UI panel put away, not by the game: the panel shows it again when brought back in.</summary>
+		internal bool awayWithPanel;
 		internal bool isPrefab;
 		private readonly Transform ownTransform;
 
@@ -269,12 +271,17 @@ namespace UnityEngine
 		public bool active
 		{
 			get { return activeSelf; }
-			set { activeSelf = value; }
+			set
+			{
+				// What the game shows inside a panel put away waits for the panel to come back in.
+				awayWithPanel = value && ownTransform.parent != null && ownTransform.parent.gameObject.awayWithPanel;
+				activeSelf = value && !awayWithPanel;
+			}
 		}
 
 		public void SetActiveRecursively(bool state)
 		{
-			activeSelf = state;
+			active = state;
 			foreach (Transform child in ownTransform.children.ToArray())
 			{
 				child.gameObject.SetActiveRecursively(state);
