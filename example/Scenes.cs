@@ -12,6 +12,8 @@ public static class Scenes
 	private static List<Component> made;
 	private static List<GameObject> prefabs;
 	private static Action after;
+	/// <summary>The scene's buttons, by the Type.Method that they are wired to.</summary>
+	private static Dictionary<string, UIButton> buttons;
 
 	/// <summary>The panel that the scene's button for a handler brings in after it, "" to put the panel away.</summary>
 	private static readonly Dictionary<string, string> panelAfterClick = new Dictionary<string, string>
@@ -25,6 +27,7 @@ public static class Scenes
 	public static SceneLoader Start()
 	{
 		Engine.Reset();
+		buttons = new Dictionary<string, UIButton>();
 		Engine.RegisterScene("SimpleMenu", () => Build(SimpleMenu));
 		Engine.RegisterScene("Managers", () => Build(Managers));
 		Engine.RegisterScene("GameScene", () => Build(GameScene));
@@ -147,7 +150,8 @@ public static class Scenes
 
 	/// <summary>
 	/// Puts each label and counter inside the object that the game shows or hides for it, going by its
-	/// name, then sets the panels as the scene holds them: the main menu panel shown, the others put away.
+	/// name, wires the shop's buttons, then sets the panels as the scene holds them: the main menu
+	/// panel shown, the others put away.
 	/// </summary>
 	private static void Place(WarmupManager shop, HUDManager hud, GameLanguage texts)
 	{
@@ -184,7 +188,11 @@ public static class Scenes
 			Into(shop, part + "ContainerUnlocked", texts, "warmup" + item + "Title_line1", "warmup" + item + "Title_line2", "warmup" + item + "Help_line1", "warmup" + item + "Help_line2");
 			Into(shop, part + "ContainerUnlocked", shop, part + "StatusActive", part + "StatusInactive", part + "StatusMaxCharges", part + "StatusNew",
 				part + "PlusButton", part + "MinusButton", part + "CountLabel", part + "PriceLabel");
+			Wire(shop, part + "PlusButton", "Buy" + item);
+			Wire(shop, part + "MinusButton", "Unbuy" + item);
 		}
+		Wire(shop, "getCreditsButton", "GetCredits");
+		Wire(shop, "getCreditsButtonOnLack", "GetCreditsOnLack");
 		// What is left of the shop (its containers, buttons and banner) is in the warmup panel.
 		foreach (Transform part in shop.transform)
 		{
@@ -237,6 +245,16 @@ public static class Scenes
 		FieldInfo field = owner.GetType().GetField(name);
 		object value = field == null ? null : field.GetValue(owner);
 		return value is Component ? ((Component)value).gameObject : value as GameObject;
+	}
+
+	/// <summary>Gives the named button (or object) of target a UIButton that sends it method when tapped.</summary>
+	private static void Wire(MonoBehaviour target, string name, string method)
+	{
+		GameObject go = Part(target, name);
+		UIButton button = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
+		button.scriptWithMethodToInvoke = target;
+		button.methodToInvoke = method;
+		buttons[target.GetType().Name + "." + method] = button;
 	}
 
 	private static void TunnelWorld()
@@ -376,7 +394,8 @@ public static class Scenes
 
 	/// <summary>
 	/// A tap on the button wired to Type.Method, sent as EZ GUI's button sends it; the frame in which the
-	/// handler runs is stepped, then the panel that the button brings in is shown.
+	/// handler runs is stepped, then the panel that the button brings in is shown. A hidden or disabled
+	/// button of the scene takes no tap; a handler with no button in the scene gets one made for it.
 	/// </summary>
 	public static void Click(string handler)
 	{
@@ -398,15 +417,18 @@ public static class Scenes
 
 	private static void Tap(string handler)
 	{
-		string[] parts = handler.Split('.');
-		foreach (UIButton wired in Object.FindObjectsOfType(typeof(UIButton)))
+		UIButton wired;
+		if (buttons.TryGetValue(handler, out wired))
 		{
-			if (wired.scriptWithMethodToInvoke && wired.scriptWithMethodToInvoke.GetType().Name == parts[0] && wired.methodToInvoke == parts[1])
+			if (!wired.gameObject.active || wired.controlState == UIButton.CONTROL_STATE.DISABLED)
 			{
-				wired.Tap();
+				Debug.Log("The button for " + handler + " is " + (wired.gameObject.active ? "disabled" : "hidden") + ": nothing is done");
 				return;
 			}
+			wired.Tap();
+			return;
 		}
+		string[] parts = handler.Split('.');
 		Type type = typeof(GameEngine).Assembly.GetType(parts[0]);
 		FieldInfo singleton = type == null ? null : type.GetField("singleton", BindingFlags.Public | BindingFlags.Static);
 		MonoBehaviour target = singleton == null ? null : singleton.GetValue(null) as MonoBehaviour;

@@ -34,7 +34,8 @@ public class MenuJobsTests
 		string prefs = World.Prefs("CREDITS=250", "UNLOCK_SHIELD_STATE=4");
 		World.Start(prefs);
 		WarmupManager shop = WarmupManager.singleton;
-		Scenes.Click("WarmupManager.BuyShield");
+		string hidden = World.Output(() => Scenes.Click("WarmupManager.BuyShield"));
+		Assert.Contains("The button for WarmupManager.BuyShield is hidden", hidden);
 		Assert.Equal(250, Store.singleton.credits);
 		Warmup();
 		Assert.True(shop.shieldStatusNew.active);
@@ -50,11 +51,11 @@ public class MenuJobsTests
 		Assert.True(shop.getCreditsButtonOnLack.active);
 		string refused = World.Output(() =>
 		{
-			shop.BuyShield();
-			shop.UnbuyMegaboost();
+			Scenes.Click("WarmupManager.BuyShield");
+			Scenes.Click("WarmupManager.UnbuyMegaboost");
 		});
-		Assert.Contains("\"Trying to buy shield while it is impossible\"", refused);
-		Assert.Contains("\"Trying to unbuy megaboost while it is impossible\"", refused);
+		Assert.Contains("The button for WarmupManager.BuyShield is disabled", refused);
+		Assert.Contains("The button for WarmupManager.UnbuyMegaboost is hidden", refused);
 		Assert.Equal(50, Store.singleton.credits);
 		Scenes.Click("WarmupManager.UnbuyShield");
 		Assert.Equal(150, Store.singleton.credits);
@@ -73,12 +74,13 @@ public class MenuJobsTests
 		World.Start(World.Prefs("CREDITS=20000", "UNLOCK_SHIELD_STATE=6", "UNLOCK_MAGNET_STATE=6", "UNLOCK_MEGABOOST_STATE=5"));
 		WarmupManager shop = WarmupManager.singleton;
 		Warmup();
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < 6; i++)
 		{
-			shop.BuyShield();
-			shop.BuyMagnet();
-			shop.BuyMegaboost();
+			Scenes.Click("WarmupManager.BuyShield");
+			Scenes.Click("WarmupManager.BuyMagnet");
+			Scenes.Click("WarmupManager.BuyMegaboost");
 		}
+		Assert.Contains("The button for WarmupManager.BuyShield is disabled", World.Output(() => Scenes.Click("WarmupManager.BuyShield")));
 		Assert.Equal(20000 - 5 * 100 - 500 - 2 * 1500, Store.singleton.credits);
 		Assert.Equal(5, GameEngine.singleton.nbShields);
 		Assert.Equal(2, GameEngine.singleton.nbMegaboosts);
@@ -92,7 +94,7 @@ public class MenuJobsTests
 	[Fact]
 	public void GetCreditsAsksTheOfferWallAndCreditsThePointsItSpends()
 	{
-		World.Start();
+		World.Start(World.Prefs("UNLOCK_SHIELD_STATE=4"));
 		Warmup();
 		string asked = World.Output(() => Scenes.Click("WarmupManager.GetCreditsOnLack"));
 		Assert.Contains("getTapjoyConnectInstance().showOffers()", asked);
@@ -142,7 +144,7 @@ public class MenuJobsTests
 		Assert.Equal(1, GameEngine.singleton.nbShields);
 		Assert.Equal(0, Store.singleton.credits);
 		string refused = World.Output(() => Scenes.Click("WarmupManager.UnbuyShield"));
-		Assert.Contains("\"Trying to unbuy shield while it is impossible\"", refused);
+		Assert.Contains("The button for WarmupManager.UnbuyShield is hidden", refused);
 		Assert.Equal(0, Store.singleton.credits);
 	}
 
