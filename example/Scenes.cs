@@ -59,7 +59,7 @@ public static class Scenes
 
 	private static void SimpleMenu()
 	{
-		Add<Parameters>("Parameters");
+		Add<Parameters>("Parameters").centrifugalForceFactor = 0.01f;
 		MenuManager menu = Add<MenuManager>("MenuManager");
 		menu.endMenuCreditsEarnedObject = Blank("endMenuCreditsEarnedObject", Blank("scoreboard", menu.transform).transform).transform;
 		Add<MenuLanguage>("MenuLanguage").mainMenuLoadingLabel = (menu.loadingLabel = Blank("loadingLabel", menu.transform)).AddComponent<SpriteText>();
@@ -138,10 +138,10 @@ public static class Scenes
 		troopers.indicatorPositions[1].localPosition = new Vector3(0, 100, 0);
 
 		ZoneManager zones = Add<ZoneManager>("ZoneManager");
-		zones.zoneList = new List<Zone> { NewZone("Zone 1", 1), NewZone("Zone 2", 2) };
+		zones.zoneList = new List<Zone> { NewZone("Zone 1", 1, 0, 0.3f), NewZone("Zone 2", 2, 0.3f, 0.6f) };
 		zones.zoneList[0].blockerProportion = 0;
 		zones.zoneList[0].lengthMin = 2000;
-		zones.lastZone = NewZone("Last zone", 2);
+		zones.lastZone = NewZone("Last zone", 2, 0.6f, 1);
 		zones.speedChangeList = new SpeedChange[] { NewSpeed(0, 0, 80, 120), NewSpeed(1000, 1500, 100, 150) };
 
 		Patterns.Fill(Add<PatternManager>("PatternManager"), null);
@@ -287,9 +287,12 @@ public static class Scenes
 		return pool;
 	}
 
-	private static Zone NewZone(string name, int troopers)
+	/// <summary>A zone with the given troopers and the range of pattern difficulties it picks from.</summary>
+	private static Zone NewZone(string name, int troopers, float difficultyMin, float difficultyMax)
 	{
 		Zone zone = Add<Zone>(name);
+		zone.creditDifficultyMin = zone.incapacitorDifficultyMin = zone.blockerDifficultyMin = difficultyMin;
+		zone.creditDifficultyMax = zone.incapacitorDifficultyMax = zone.blockerDifficultyMax = difficultyMax;
 		zone.nbEasyTroopersMin = troopers;
 		zone.nbEasyTroopersMax = troopers + 1;
 		zone.nbMediumTroopersMax = 1;
