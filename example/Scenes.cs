@@ -99,7 +99,7 @@ public static class Scenes
 		texts.ingameExplodeLabel = (hud.gameOverOnDeathLabel = Blank("gameOverOnDeathLabel", hud.transform)).AddComponent<SpriteText>();
 		texts.ingameBustedLabel = (hud.gameOverOnBustedLabel = Blank("gameOverOnBustedLabel", hud.transform)).AddComponent<SpriteText>();
 		texts.ingameSpeedUpLabel = (hud.speedupLabel = Blank("speedupLabel", hud.transform)).AddComponent<SpriteText>();
-		hud.speedupLabel.active = false;
+		hud.speedupLabel.active = hud.gameOverOnDeathLabel.active = hud.gameOverOnBustedLabel.active = false;
 		WarmupManager shop = Add<WarmupManager>("WarmupManager");
 		Add<FXManager>("FXManager");
 		Add<GameEngine>("GameEngine");
