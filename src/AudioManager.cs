@@ -190,6 +190,7 @@ public class AudioManager : MonoBehaviour
     private AudioSource CreateAudioSource()
     {
         AudioSource source = gameObject.AddComponent<AudioSource>();
+        source.playOnAwake = false;
         sourceList.Add(source);
         return source;
     }

@@ -187,6 +187,9 @@ public class MenuJobsTests
 		Assert.False(AudioManager.singleton.soundOn);
 		Assert.All(AudioManager.singleton.GetComponentsInChildren<AudioSource>(), source => Assert.False(source.enabled));
 		Assert.Equal("Off", MenuManager.singleton.soundButton.StateName);
+		Scenes.Click("MenuManager.ToggleSound");
+		Assert.All(AudioManager.singleton.GetComponentsInChildren<AudioSource>(), source => Assert.True(source.enabled && !source.isPlaying));
+		Scenes.Click("MenuManager.ToggleSound");
 		string reported = World.Output(() => Scenes.Click("MenuManager.ToggleHQ"));
 		Assert.True(FXManager.graphicsHQOn);
 		Assert.Equal("On", MenuManager.singleton.graphicsButton.StateName);

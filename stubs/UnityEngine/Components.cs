@@ -19,12 +19,22 @@ namespace UnityEngine
 		public float volume = 1;
 		public float pitch = 1;
 		public bool loop;
+		public bool playOnAwake = true;
 		public bool isPlaying;
 		public AudioClip lastOneShot;
 
 		public void Play()
 		{
 			isPlaying = enabled && clip != null;
+		}
+
+		/// <summary>As in Unity, a source turned back on plays its clip when it plays on awake.</summary>
+		internal override void OnEnabled()
+		{
+			if (playOnAwake)
+			{
+				Play();
+			}
 		}
 
 		public void Stop()

@@ -459,7 +459,26 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		public bool enabled = true;
+		private bool isEnabled = true;
+
+		/// <summary>Turning a component back on calls OnEnabled.</summary>
+		public bool enabled
+		{
+			get { return isEnabled; }
+			set
+			{
+				bool wasEnabled = isEnabled;
+				isEnabled = value;
+				if (value && !wasEnabled)
+				{
+					OnEnabled();
+				}
+			}
+		}
+
+		internal virtual void OnEnabled()
+		{
+		}
 	}
 
 	public class MonoBehaviour : Behaviour
