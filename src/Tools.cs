@@ -223,9 +223,10 @@ public class Tools
 				FadeSpriteAlpha anim = null;
 				foreach (SpriteRoot spriteData in spriteList)
 				{
-					// Alpha is set to zero before the animation starts, for fade-out as well as
-					// fade-in.
-					spriteData.SetColor(new Color(spriteData.color.r, spriteData.color.g, spriteData.color.b, 0));
+					// Alpha is set to zero before a fade-in starts; a fade-out leaves the item as it
+					// is until its delay is over.
+					if (fadeIn)
+						spriteData.SetColor(new Color(spriteData.color.r, spriteData.color.g, spriteData.color.b, 0));
 
 					if (fadeIn)
 					{
@@ -250,7 +251,8 @@ public class Tools
 				FadeTextAlpha textAnim = null;
 				foreach (SpriteText textData in textList)
 				{
-					textData.SetColor(new Color(textData.color.r, textData.color.g, textData.color.b, 0));
+					if (fadeIn)
+						textData.SetColor(new Color(textData.color.r, textData.color.g, textData.color.b, 0));
 
 					if (fadeIn)
 					{

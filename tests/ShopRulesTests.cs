@@ -78,6 +78,13 @@ public class ShopRulesTests
 		Tools.FadeAlphaHierarchy(new[] { item }, 0.5f, new[] { 0f }, 1, true);
 		World.Run(1);
 		Assert.True(label.active && label.GetComponent<SpriteText>().Visible);
+
+		// A delayed fade-out leaves the label as it is until the delay is over.
+		Tools.FadeAlphaHierarchy(new[] { item }, 0.5f, new[] { 1f }, 1, false);
+		World.Run(0.5f);
+		Assert.Equal(1, label.GetComponent<SpriteText>().color.a);
+		World.Run(1.5f);
+		Assert.False(label.active);
 	}
 
 	[Theory]
