@@ -33,9 +33,9 @@ public class TunnelSectionReserve : MonoBehaviour {
 
 		int idCounter=1;
 		List<GraphicalTunnelSection> processedSections=new List<GraphicalTunnelSection>();
+		processedSections.Add(defaultSectionPrefab);
 		// Walks the follower graph depth-first from the default prefab, giving each reachable
-		// prefab one id and one pool. The default prefab gets id 1 and is never added to the
-		// processed list, so it may be visited again if a follower points back to it.
+		// prefab one id and one pool; the default prefab gets id 1.
 		while(processStack.Count!=0){
 			GraphicalTunnelSection section=processStack.Pop();
 			// Ids are written onto the prefab assets, so instances inherit them and can find their

@@ -68,6 +68,7 @@ public class FlightJobsTests
 		TrooperManager.singleton.ClearTroopers();
 		TunnelManager tunnel = TunnelManager.singleton;
 		Assert.Equal(1900, tunnel.GetTunnelSection(1950).sectionDistance);
+		Assert.Equal(1, TunnelSectionReserve.singleton.defaultSectionPrefab.tunnelTypeId);
 
 		BendPattern bend = (BendPattern)PatternManager.singleton.bendPatterns[0];
 		Assert.Equal(new float[] { 0.05f, 0.05f, 0.2f, 0.2f, 0.2f, 0.2f, 0.2f, 0.2f }, bend.bendingValues);
