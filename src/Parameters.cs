@@ -118,10 +118,9 @@ public class Parameters : MonoBehaviour
     public float trooperBustingDistance = 20; // Distance in front of the player as the trooper's busting target position
     public float trooperBustingSmoothTime = 0.5f; // Time in which the trooper heads towards the busting position (when it's moving toward)
     /// <summary>
-    /// With megaBoostDuration at 2.8 this needs to exceed 4.2, so the default 3.5 breaks its own
-    /// rule as shipped.
+    /// With megaBoostDuration at 2.8 this needs to exceed 4.2.
     /// </summary>
-    public float bustingDurationWhenMegaboostAvailable = 3.5f; // How long we should stay at the busting position, while waiting for the megaboost (must be > 3/2 * megaBoostDuration)
+    public float bustingDurationWhenMegaboostAvailable = 4.5f; // How long we should stay at the busting position, while waiting for the megaboost (must be > 3/2 * megaBoostDuration)
     public float bustingDurationWhenNoMegaboost = 1.5f; // How long we should stay at the busting position, when out of megaboosts
     public float coefDistanceIncapacitors = 1.75f; // During haze zone, the distance of release, centered on player +- this coef
     public float distanceDrones = 10; // After release, how long are the drones moving, before fading away

@@ -9,7 +9,7 @@ public class RunRulesTests
 {
 	[Theory]
 	[InlineData(0, 1.5f)]
-	[InlineData(2, 3.5f)]
+	[InlineData(2, 4.5f)]
 	public void BustingLastsLongerWhileAMegaboostIsLeft(int megaboosts, float duration)
 	{
 		World.Start(World.Prefs("EQUIPED_MEGABOOSTS=" + megaboosts + "\n"));
