@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// A run of bent tunnel sections, read from a text resource when fileName is set, with optional
@@ -57,15 +58,15 @@ public class BendPattern : Pattern
 					int iter;
 					if(splitStar.Length == 2)
 					{
-						curve = float.Parse(splitStar[1].Trim());
+						curve = float.Parse(splitStar[1].Trim(), CultureInfo.InvariantCulture);
 						iter = int.Parse(splitStar[0]);
 					}
 					else
 					{
-						curve = float.Parse(elements[0].Trim());
+						curve = float.Parse(elements[0].Trim(), CultureInfo.InvariantCulture);
 						iter = 1;
 					}
-					float direction = float.Parse(elements[1]);
+					float direction = float.Parse(elements[1], CultureInfo.InvariantCulture);
 					for(int i = 0 ; i < iter; i++)
 					{
 						bendingValues.Add(curve);
@@ -107,7 +108,7 @@ public class BendPattern : Pattern
 				try
 				{
 					string patternName = elements[0].Trim();
-					float patternAngle = float.Parse(elements[1]);
+					float patternAngle = float.Parse(elements[1], CultureInfo.InvariantCulture);
 					
 					Pattern pattern = PatternManager.singleton.GetPattern(patternName);
 					if(pattern != null)

@@ -1,6 +1,7 @@
 // The rules under jobs 6-10 and 24: collision and grab radii, bend speeds, shield regeneration,
-// pattern difficulty ranges and the steering inputs.
+// pattern difficulty ranges, the bend file whatever the locale, and the steering inputs.
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -122,6 +123,27 @@ public class FlightRulesTests
 		{
 			Assert.Equal(System.Array.IndexOf(expected, i) >= 0, ((CountingPattern)patterns[i]).picked > 0);
 		}
+	}
+
+	[Fact]
+	public void BendFileReadsTheSameWhereACommaIsTheDecimalSeparator()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			World.Start();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+		BendPattern bend = (BendPattern)PatternManager.singleton.bendPatterns[0];
+		Assert.Equal(new float[] { 0.05f, 0.05f, 0.2f, 0.2f, 0.2f, 0.2f, 0.2f, 0.2f }, bend.bendingValues);
+		Assert.Equal(new float[] { 0, 0, 90, 90, 90, 270, 270, 270 }, bend.directions);
 	}
 
 	// keys: held keys; mouse: x with button 0 held (a finger), -1 none; tilt: acceleration.y.
