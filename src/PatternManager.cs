@@ -103,6 +103,7 @@ public class PatternManager : MonoBehaviour {
 				Debug.LogError("The distance has not changed : " + lastDist + " >= " + currentDistance);
 				return;
 			}
+			lastDist = currentDistance;
 		}
 	}
 

@@ -2,20 +2,22 @@
 // pattern difficulty ranges, the bend file whatever the locale, and the steering inputs.
 using System.Collections.Generic;
 using System.Globalization;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
 public class FlightRulesTests
 {
-	/// <summary>A pattern that only counts how often the manager picks it.</summary>
+	/// <summary>A pattern that only counts how often the manager picks it; 10 long the first time, then laterLength.</summary>
 	private class CountingPattern : Pattern
 	{
 		public int picked;
+		public float laterLength = 10;
 
 		public override float ApplyPattern(float distance, float angle)
 		{
 			picked++;
-			return 10;
+			return picked == 1 ? 10 : laterLength;
 		}
 	}
 
@@ -108,6 +110,17 @@ public class FlightRulesTests
 			pattern.difficulty = difficulty;
 			patterns.Add(pattern);
 		}
+		OnlyBlockers(patterns, min, max);
+		PatternManager.singleton.FillTunnelSectionTo(PatternManager.singleton.currentDistance + 2000);
+		for (int i = 0; i < patterns.Count; i++)
+		{
+			Assert.Equal(System.Array.IndexOf(expected, i) >= 0, ((CountingPattern)patterns[i]).picked > 0);
+		}
+	}
+
+	/// <summary>Every zone becomes one endless blocker subzone of the given difficulty range, filled from patterns.</summary>
+	private static void OnlyBlockers(List<Pattern> patterns, float min, float max)
+	{
 		PatternManager.singleton.blockersPatterns = patterns;
 		Zone.Subzone subzone = new Zone.Subzone();
 		subzone.type = ZoneManager.SubzoneType.Blockers;
@@ -118,11 +131,19 @@ public class FlightRulesTests
 		{
 			zone.subzones = new List<Zone.Subzone> { subzone };
 		}
-		PatternManager.singleton.FillTunnelSectionTo(PatternManager.singleton.currentDistance + 2000);
-		for (int i = 0; i < patterns.Count; i++)
-		{
-			Assert.Equal(System.Array.IndexOf(expected, i) >= 0, ((CountingPattern)patterns[i]).picked > 0);
-		}
+	}
+
+	[Fact]
+	public void FillingStopsWhenALaterPatternAddsNoLength()
+	{
+		FlightJobsTests.FlyQuiet();
+		CountingPattern pattern = new GameObject("Counting").AddComponent<CountingPattern>();
+		pattern.laterLength = 0;
+		OnlyBlockers(new List<Pattern> { pattern }, 0.25f, 0.75f);
+		string errors = World.Output(() => Assert.True(Task.Run(() =>
+			PatternManager.singleton.FillTunnelSectionTo(PatternManager.singleton.currentDistance + 2000)).Wait(5000)), true);
+		Assert.Equal(2, pattern.picked);
+		Assert.Contains("The distance has not changed", errors);
 	}
 
 	[Fact]
