@@ -35,8 +35,8 @@ public class PatternIncapacitor_HLine : Pattern
 		actualRowSpace = Randomizer.RandomFloat(rowSpaceMin, rowSpaceMax);
 		actualNbIncapacitors = Randomizer.RandomInt(nbIncapacitorsMin, nbIncapacitorsMax);
 
-		// Length counts angular spacing times count, so it mixes degrees into a distance value.
-		actualLength = actualNbIncapacitors * actualSpace;
+		// Rows are spaced along the tunnel; the incapacitors of a row are spaced in angle.
+		actualLength = actualNbRows * actualRowSpace;
 	}
 
 	public override float ApplyPattern(float distance, float angularPosition)

@@ -1,5 +1,5 @@
 // The rules under jobs 6-10 and 24: collision and grab radii, bend speeds, shield regeneration,
-// pattern difficulty ranges, the bend file whatever the locale, and the steering inputs.
+// pattern difficulty ranges and lengths, the bend file whatever the locale, and the steering inputs.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading.Tasks;
@@ -144,6 +144,18 @@ public class FlightRulesTests
 			PatternManager.singleton.FillTunnelSectionTo(PatternManager.singleton.currentDistance + 2000)).Wait(5000)), true);
 		Assert.Equal(2, pattern.picked);
 		Assert.Contains("The distance has not changed", errors);
+	}
+
+	[Fact]
+	public void DroneLineIsAsLongAsItsRowsReachAlongTheTunnel()
+	{
+		FlightJobsTests.FlyQuiet();
+		PatternIncapacitor_HLine line = (PatternIncapacitor_HLine)PatternManager.singleton.GetPattern("DroneLine");
+		line.nbRowsMin = 2;
+		line.nbRowsMax = 3;
+		line.rowSpaceMin = line.rowSpaceMax = 40;
+		line.spaceMin = line.spaceMax = 20;
+		Assert.Equal(80, line.ApplyPattern(1000, 0), 3);
 	}
 
 	[Fact]
