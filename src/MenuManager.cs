@@ -205,7 +205,7 @@ public class MenuManager : MonoBehaviour {
         {
             // Clear drops particles left from the previous game over before the new trail plays.
             endMenuCreditsEarned_FX.GetComponent<ParticleSystem>().Clear();
-            AnimatePosition.Do(endMenuCreditsEarned_FX, EZAnimation.ANIM_MODE.By,
+            AnimatePosition.Do(endMenuCreditsEarned_FX, EZAnimation.ANIM_MODE.FromTo,
                 endMenuCreditsEarnedObject.localPosition,
                 endMenuCreditsEarnedObject.parent.InverseTransformPoint(currentCreditsCounterLabel.transform.parent.TransformPoint(currentCreditsCounterLabel.transform.localPosition)),
                 new EZAnimation.Interpolator(EZAnimation.linear),
