@@ -142,9 +142,9 @@ public class PatternCredit_Packet : Pattern
 				// Fill the circle
 				for (int i = 0; i < nbNumbers; i++)
 				{
-					// Scale grows with layer index so the outermost layer reaches half the packet
-					// length and width.
-					float currentScale = (i + 1f) / nbNumbers;
+					// Scale grows with layer index, in even steps from the centre (layer 0), so the
+					// outermost layer reaches half the packet length and width.
+					float currentScale = (float)i / (nbNumbers - 1);
 					for (int j = 0; j < 6 * i; j++)
 					{
 						float jInRad = (2f * Mathf.PI) / i / 6f * j + Mathf.PI + angularOffset;
