@@ -339,7 +339,7 @@ public class TrooperManager : MonoBehaviour
 				SpriteText t = HUDManager.singleton.trooperShakeOffLabel.GetComponent<SpriteText>();
 				
 				escapeMessageActive = false;
-				FadeTextAlpha fan = FadeTextAlpha.Do(t, EZAnimation.ANIM_MODE.To, new Color(0f,0f,0f,0f), EZAnimation.elasticOut, 0.8f, 0f, null, DisableEscapeMessageDeleg);
+				FadeTextAlpha fan = FadeTextAlpha.Do(t, EZAnimation.ANIM_MODE.To, new Color(0f,0f,0f,0f), EZAnimation.elasticOut, 0.2f, 0f, null, DisableEscapeMessageDeleg);
 				fan.Data = HUDManager.singleton.trooperShakeOffLabel;
 			}
 		}
