@@ -233,11 +233,10 @@ public class TunnelManager : MonoBehaviour {
 		float previousPosition = 0;
 		float minYAngle = float.MaxValue;
 		float offsetAngle = Randomizer.RandomFloat(0, 360);
-		// i runs 0,45,...,315 and is multiplied by 45 again, so the angles tried are offset plus
-		// multiples of 2025; the direction is fed to RotateAroundLocal like the radian values
-		// elsewhere.
+		// i runs 0,45,...,315 degrees from the offset; the direction is turned into radians, as
+		// RotateAroundLocal and the returned bend direction take.
 		for (int i=0; i<360; i+=45) {
-			float bendDirectionAngle = Tools.ClampAngle360(i * 45 + offsetAngle);
+			float bendDirectionAngle = Tools.ClampAngle360(i + offsetAngle) * Mathf.PI / 180;
 
 			Vector3 previousmyPosition = dummyObject.position;
 			Quaternion previousRotation = dummyObject.rotation;
