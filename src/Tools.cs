@@ -226,10 +226,8 @@ public class Tools
 					// Alpha is set to zero before a fade-in starts; a fade-out leaves the item as it
 					// is until its delay is over.
 					if (fadeIn)
-						spriteData.SetColor(new Color(spriteData.color.r, spriteData.color.g, spriteData.color.b, 0));
-
-					if (fadeIn)
 					{
+						spriteData.SetColor(new Color(spriteData.color.r, spriteData.color.g, spriteData.color.b, 0));
 						FadeSpriteAlpha.Do(spriteData, EZAnimation.ANIM_MODE.FromToValue, animStart, animEnd, EZAnimation.elasticIn, duration, itemDelay[i] * delayMultiplier,
 													   null, null);
 					}
@@ -252,10 +250,8 @@ public class Tools
 				foreach (SpriteText textData in textList)
 				{
 					if (fadeIn)
-						textData.SetColor(new Color(textData.color.r, textData.color.g, textData.color.b, 0));
-
-					if (fadeIn)
 					{
+						textData.SetColor(new Color(textData.color.r, textData.color.g, textData.color.b, 0));
 						FadeTextAlpha.Do(textData, EZAnimation.ANIM_MODE.FromToValue, animStart, animEnd, EZAnimation.elasticIn, duration, itemDelay[i] * delayMultiplier,
 													    null, null);
 					}
