@@ -53,16 +53,16 @@ public class Trooper : Entity
 				// Base speed blends the zone's low and high speeds by speedLevel: speedLow 100,
 				// speedHigh 200, speedLevel 0.25 gives 125. It is recomputed every frame, so the
 				// acceleration below only acts within one frame.
-				float previousShipSpeed = ZoneManager.singleton.GetSpeed(MainShip.singleton.GetDistance()).speedLow * (1.0f - speedLevel) + ZoneManager.singleton.GetSpeed(MainShip.singleton.GetDistance()).speedHigh * speedLevel;
-				float shipSpeed = previousShipSpeed;
-				float targetSpeed = previousShipSpeed;
+				float baseSpeed = ZoneManager.singleton.GetSpeed(MainShip.singleton.GetDistance()).speedLow * (1.0f - speedLevel) + ZoneManager.singleton.GetSpeed(MainShip.singleton.GetDistance()).speedHigh * speedLevel;
+				float trooperSpeed = baseSpeed;
+				float targetSpeed = baseSpeed;
 				
 				if(type == TrooperManager.TrooperType.Medium)
 				{
 					// Medium gets up to a third of speedLevel extra, capped at 95% of speedHigh;
 					// with the numbers above that is 125 * 1.083 = about 135, under the 190 cap.
-					shipSpeed = Mathf.Min(shipSpeed * (1.0f + speedLevel/3.0f), 0.95f * ZoneManager.singleton.GetSpeed(MainShip.singleton.GetDistance()).speedHigh);
-					targetSpeed = previousShipSpeed;
+					trooperSpeed = Mathf.Min(trooperSpeed * (1.0f + speedLevel/3.0f), 0.95f * ZoneManager.singleton.GetSpeed(MainShip.singleton.GetDistance()).speedHigh);
+					targetSpeed = baseSpeed;
 					
 					if(tunnelSection.HasSpeedCurve())
 					{
@@ -88,8 +88,8 @@ public class Trooper : Entity
 				{
 					// Hard starts 10% faster than Medium under the same 95% cap, and its bend
 					// boost below ignores the bend direction.
-					shipSpeed = Mathf.Min(shipSpeed * (1.1f + speedLevel/3.0f), 0.95f * ZoneManager.singleton.GetSpeed(MainShip.singleton.GetDistance()).speedHigh);
-					targetSpeed = previousShipSpeed;
+					trooperSpeed = Mathf.Min(trooperSpeed * (1.1f + speedLevel/3.0f), 0.95f * ZoneManager.singleton.GetSpeed(MainShip.singleton.GetDistance()).speedHigh);
+					targetSpeed = baseSpeed;
 					
 					if(tunnelSection.HasSpeedCurve())
 					{
@@ -116,31 +116,31 @@ public class Trooper : Entity
 				
 				// Calculating speed
 				
-				if(shipSpeed < targetSpeed)
+				if(trooperSpeed < targetSpeed)
 				{
 					if(type == TrooperManager.TrooperType.Hard)
 					{
 						// Hard accelerates faster the higher its speedLevel, up to twice the
 						// shared rate at speedLevel 1.
-						shipSpeed += (1.0f+speedLevel)*Parameters.singleton.shipAcceleration*Time.deltaTime;
+						trooperSpeed += (1.0f+speedLevel)*Parameters.singleton.shipAcceleration*Time.deltaTime;
 					}
 					else
 					{
-						shipSpeed += Parameters.singleton.shipAcceleration * Time.deltaTime;
+						trooperSpeed += Parameters.singleton.shipAcceleration * Time.deltaTime;
 					}
 					
-					if(shipSpeed > targetSpeed)
+					if(trooperSpeed > targetSpeed)
 					{
-						shipSpeed = targetSpeed;
+						trooperSpeed = targetSpeed;
 					}
 				}
-				else if(shipSpeed > targetSpeed)
+				else if(trooperSpeed > targetSpeed)
 				{
-					shipSpeed -= Parameters.singleton.shipDeceleration * Time.deltaTime;
+					trooperSpeed -= Parameters.singleton.shipDeceleration * Time.deltaTime;
 					
-					if(shipSpeed < targetSpeed)
+					if(trooperSpeed < targetSpeed)
 					{
-						shipSpeed = targetSpeed;
+						trooperSpeed = targetSpeed;
 					}
 				}
 				
@@ -148,7 +148,7 @@ public class Trooper : Entity
 				// and trooper crossed during this frame, not only where they are now.
 				float previousTrooperDistance = GetDistance();
 				
-				SetDistance(GetDistance() + shipSpeed * Time.deltaTime);
+				SetDistance(GetDistance() + trooperSpeed * Time.deltaTime);
 				
 				// Explodes when the trooper's step this frame overlaps the ship's step, so a fast
 				// crossing between frames is still caught.
@@ -166,7 +166,7 @@ public class Trooper : Entity
 					bustingRelativeDistance = GetDistance()-MainShip.singleton.GetDistance();
 					// Closing speed is floored at 0 so SmoothDamp starts from rest rather than
 					// moving away from the ship.
-					bustingRelativeSpeed = Mathf.Max(0.0f,shipSpeed-MainShip.singleton.shipSpeed);
+					bustingRelativeSpeed = Mathf.Max(0.0f,trooperSpeed-MainShip.singleton.shipSpeed);
 				}
 				else
 				{

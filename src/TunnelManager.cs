@@ -230,7 +230,7 @@ public class TunnelManager : MonoBehaviour {
 	}
 	
 	private float FindHorizontalBendDirection(float rotationAngle) {
-		float previousPosition = 0;
+		float bestBendDirection = 0;
 		float minYAngle = float.MaxValue;
 		float offsetAngle = Randomizer.RandomFloat(0, 360);
 		// i runs 0,45,...,315 degrees from the offset; the direction is turned into radians, as
@@ -238,7 +238,7 @@ public class TunnelManager : MonoBehaviour {
 		for (int i=0; i<360; i+=45) {
 			float bendDirectionAngle = Tools.ClampAngle360(i + offsetAngle) * Mathf.PI / 180;
 
-			Vector3 previousmyPosition = dummyObject.position;
+			Vector3 previousPosition = dummyObject.position;
 			Quaternion previousRotation = dummyObject.rotation;
 			float rotationCenterDistance = Parameters.singleton.sectionLength / rotationAngle;
 			dummyObject.RotateAroundLocal(dummyObject.forward, bendDirectionAngle);
@@ -249,14 +249,14 @@ public class TunnelManager : MonoBehaviour {
 			float verticalAngle = Mathf.Abs(dummyObject.forward.y);
 			if (verticalAngle < minYAngle) {
 				minYAngle = verticalAngle;
-				previousPosition = bendDirectionAngle;
+				bestBendDirection = bendDirectionAngle;
 			}
 			
 			// keep the same position
-			dummyObject.position = previousmyPosition;
+			dummyObject.position = previousPosition;
 			dummyObject.rotation = previousRotation;
 		}
-		return previousPosition;
+		return bestBendDirection;
 	}
 	
 	/// <summary>

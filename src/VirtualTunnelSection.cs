@@ -55,8 +55,7 @@ public class VirtualTunnelSection : MonoBehaviour {
 		// rotation is unchanged by rotation around forward
 		transform.rotation = rotation;
 		this.rotation = rotation;
-		// 57.29578 converts radians to degrees.
-		transform.RotateAround(transform.position, transform.forward, 57.29578f * bendDirectionAngle);
+		transform.RotateAround(transform.position, transform.forward, Mathf.Rad2Deg * bendDirectionAngle);
 		this.rotationCenter = transform.position + transform.right * rotationCenterDistance;	
 	}
 	
@@ -68,8 +67,8 @@ public class VirtualTunnelSection : MonoBehaviour {
 				// if the camera don't see this section anymore, don't create any graphical section
 				if (tunnelTypeId != -1 && MainShip.singleton.GetDistance() + Parameters.singleton.viewDistance > sectionDistance && MainShip.singleton.GetDistance() + Parameters.singleton.viewDistanceBack < sectionDistance) {
 					// pass previous, next, and the end last nextSection in order to get all flags
-					bool hasPreviousSpeedCurve = previousSection == null || !previousSection.HasSpeedCurve() || previousSection.bendDirectionAngle != bendDirectionAngle; // speed curve also in the same direction
-					bool hasNextSpeedCurve = nextSection == null || !nextSection.HasSpeedCurve() || nextSection.bendDirectionAngle != bendDirectionAngle;
+					bool fadeSpeedCurveStart = previousSection == null || !previousSection.HasSpeedCurve() || previousSection.bendDirectionAngle != bendDirectionAngle; // speed curve also in the same direction
+					bool fadeSpeedCurveEnd = nextSection == null || !nextSection.HasSpeedCurve() || nextSection.bendDirectionAngle != bendDirectionAngle;
 					graphicalTunnelSection = TunnelSectionReserve.singleton.GetSection(tunnelTypeId);
 					graphicalTunnelSection.transform.parent = transform;
 					VirtualTunnelSection lastSection = this;
@@ -78,7 +77,7 @@ public class VirtualTunnelSection : MonoBehaviour {
 					for (int i=1; i<graphicalTunnelSection.nbBlocks; i++) {
 						lastSection = lastSection.nextSection;
 					}
-					graphicalTunnelSection.Initialize(rotationAngle, rotationCenter, rotationCenterDistance, bendDirectionAngle, twistOffsetStart, twistOffsetEnd, this.HasSpeedCurve(), hasPreviousSpeedCurve, hasNextSpeedCurve, GetSpeedCurveIntensity(), lastSection.endRight, lastSection.endForward);
+					graphicalTunnelSection.Initialize(rotationAngle, rotationCenter, rotationCenterDistance, bendDirectionAngle, twistOffsetStart, twistOffsetEnd, this.HasSpeedCurve(), fadeSpeedCurveStart, fadeSpeedCurveEnd, GetSpeedCurveIntensity(), lastSection.endRight, lastSection.endForward);
 				}
 			} else {
 				// did the ship got through?

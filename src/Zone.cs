@@ -83,13 +83,13 @@ public class Zone : MonoBehaviour {
 		while (actualLength < lengthObjective || subzones.Count == 0) {
 			// Starts a new subzone with probability 1/subzoneMeanNbParts per part, so a subzone
 			// averages that many parts.
-			bool newSection = Randomizer.RandomFloat() < 1 / subzoneMeanNbParts;
+			bool newSubzone = Randomizer.RandomFloat() < 1 / subzoneMeanNbParts;
 			// Empty subzones are forced to end after 300 units, with parts capped at 100 each.
 			if (last != null && last.type == ZoneManager.SubzoneType.Empty && actualLength - (last.distance - distance) >= 300f) {
 				// the empty case has a maximum length
-				newSection = true;
+				newSubzone = true;
 			}
-			if (newSection || last == null) {
+			if (newSubzone || last == null) {
 				if (last != null) {
 					if (previous != null) {
 						// Subzone length is the distance covered since it started; the
