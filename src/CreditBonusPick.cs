@@ -39,14 +39,14 @@ public class CreditBonusPick : MonoBehaviour {
 		
 		// Placed grabAnimDistance along the line to the bonus, where the bonus was when it was
 		// captured.
-		Vector3 halfLocalPosition = new Vector3(0, 0, Parameters.singleton.grabAnimDistance);
+		Vector3 pickLocalPosition = new Vector3(0, 0, Parameters.singleton.grabAnimDistance);
 		
 		if(bonusPickHalo) {
-			bonusPickHalo.transform.localPosition = halfLocalPosition;
+			bonusPickHalo.transform.localPosition = pickLocalPosition;
 		}
 		
 		if(bonusPickValueRoot) {
-			bonusPickValueRoot.transform.localPosition = halfLocalPosition;
+			bonusPickValueRoot.transform.localPosition = pickLocalPosition;
 			spRoot.transform.localPosition = Vector3.zero;
 		}
 		

@@ -460,17 +460,17 @@ public class FXManager : MonoBehaviour
 			float	factor = 1-Mathf.Clamp01 (-(MainShip.singleton.GetDistance () - trooperDistance)/Parameters.singleton.trooperWarningWidgetGyroDistance);
 			// Sin goes negative, so weights run from -1 to 1 on light0 and from 2 to 0 on light1.
 			// At factor 1 the result can reach twice each colour or a negative component.
-			float	time = Mathf.Sin (Time.time*4);
+			float	pulse = Mathf.Sin (Time.time*4);
 
-			light = (time*singleton.trooperLight0*2 + (1-time)*singleton.trooperLight1*2) * factor;
+			light = (pulse*singleton.trooperLight0*2 + (1-pulse)*singleton.trooperLight1*2) * factor;
 		}
 		
 		Color	orangeLight = engineColorHigh * engineColorBlend;
-		Color	blueLight = Color.black;
+		Color	shipLight = Color.black;
 
-		blueLight += light;
-		blueLight += megaboostColorHigh * megaboostColorBlend;
-		blueLight += orangeLight*engineColorLightFactor;
+		shipLight += light;
+		shipLight += megaboostColorHigh * megaboostColorBlend;
+		shipLight += orangeLight*engineColorLightFactor;
 		// The ship is lit across four sections. They run from one section behind to two ahead,
 		// each located by ship distance plus i times section length.
 		for (int i=-1 ; i<=2 ; ++i)
@@ -478,7 +478,7 @@ public class FXManager : MonoBehaviour
 			VirtualTunnelSection	tunnelSection = TunnelManager.singleton.GetTunnelSection (MainShip.singleton.GetDistance () + i*Parameters.singleton.sectionLength);
 
 			if (tunnelSection && tunnelSection.graphicalTunnelSection)
-				tunnelSection.graphicalTunnelSection.SwitchOnLight (MainShip.singleton.actualShip.position, blueLight);
+				tunnelSection.graphicalTunnelSection.SwitchOnLight (MainShip.singleton.actualShip.position, shipLight);
 		}
 	}
 	

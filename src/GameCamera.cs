@@ -25,7 +25,7 @@ public class GameCamera : Entity {
 	private float currentVerticalPosition;
 	private float verticalSpeed;
 	
-	private float forwardSpeed;
+	private float backwardPositionSpeed;
 	
 	private float targetFOV = 60f;
 	
@@ -57,7 +57,7 @@ public class GameCamera : Entity {
 		// returns before the boost ends.
 		float targetBackwardPosition = (GameEngine.singleton.megaboostActive && GameEngine.singleton.GetMegaboostProtectionRemainingDuration() > Parameters.singleton.megaboostLandingDuration ? Parameters.singleton.cameraBackwardPositionMegaboost : Parameters.singleton.cameraBackwardPositionNormal);
 		
-		backwardPosition = Mathf.SmoothDamp(backwardPosition, targetBackwardPosition, ref forwardSpeed, 0.5f);
+		backwardPosition = Mathf.SmoothDamp(backwardPosition, targetBackwardPosition, ref backwardPositionSpeed, 0.5f);
 		SetDistance(MainShip.singleton.GetDistance() + backwardPosition);
 		// Aim uses the section 50 units ahead so the camera turns into a bend before the ship
 		// reaches it.
@@ -71,7 +71,7 @@ public class GameCamera : Entity {
 		float ratio = 1/section.rotationCenterDistance*200;
 		ratio = Mathf.Clamp(ratio, 0, 1);
 		
-		float targetPosition, targetLookAtPosition, variableXOffset, variableYOffset;
+		float targetXPos, targetYPos, targetXView, targetYView;
 		
 		Vector3 rndPosition = Vector3.zero;
 		
@@ -82,26 +82,26 @@ public class GameCamera : Entity {
 		float cosOffsetAngle = Mathf.Cos(offsetAngle);
 		float sinOffsetAngle = Mathf.Sin(offsetAngle);
 
-		// Uses < where line 54 uses >, so at exactly the landing duration both choose the
-		// non-megaboost values.
+		// Uses < where the targetBackwardPosition check above uses >, so at exactly the
+		// landing duration both choose the non-megaboost values.
 		if(!GameEngine.singleton.megaboostActive || GameEngine.singleton.GetMegaboostProtectionRemainingDuration() < Parameters.singleton.megaboostLandingDuration) {
-			targetPosition = sinOffsetAngle * ratio * Parameters.singleton.cameraMaxOffset;
-			variableYOffset = -cosOffsetAngle * ratio * Parameters.singleton.cameraMaxOffset;
+			targetXPos = sinOffsetAngle * ratio * Parameters.singleton.cameraMaxOffset;
+			targetYPos = -cosOffsetAngle * ratio * Parameters.singleton.cameraMaxOffset;
 			
-			targetLookAtPosition = sinOffsetAngle * ratio * Parameters.singleton.cameraLookAtMaxOffset;
-			variableXOffset = -cosOffsetAngle * ratio * Parameters.singleton.cameraLookAtMaxOffset;
+			targetXView = sinOffsetAngle * ratio * Parameters.singleton.cameraLookAtMaxOffset;
+			targetYView = -cosOffsetAngle * ratio * Parameters.singleton.cameraLookAtMaxOffset;
 			
 			currentVerticalPosition = Mathf.SmoothDamp(currentVerticalPosition, Parameters.singleton.cameraDownOffset, ref verticalSpeed, Parameters.singleton.cameraSmoothTime);
 			
 			upViewOffset = Mathf.SmoothDamp(upViewOffset, Parameters.singleton.cameraPositionAboveShip, ref upViewSpeed, Parameters.singleton.cameraLookUpSmoothTime);
 		} else {
-			targetPosition = sinOffsetAngle * ratio * Parameters.singleton.cameraMaxOffsetMegaboost;
-			variableYOffset = -cosOffsetAngle * ratio * Parameters.singleton.cameraMaxOffsetMegaboost;
+			targetXPos = sinOffsetAngle * ratio * Parameters.singleton.cameraMaxOffsetMegaboost;
+			targetYPos = -cosOffsetAngle * ratio * Parameters.singleton.cameraMaxOffsetMegaboost;
 			
 			// During megaboost the view point is not shifted sideways and the look-up offset is
 			// smoothed to zero.
-			targetLookAtPosition = 0;
-			variableXOffset = 0;
+			targetXView = 0;
+			targetYView = 0;
 			
 			currentVerticalPosition = Mathf.SmoothDamp(currentVerticalPosition, -Parameters.singleton.cameraDownOffset, ref verticalSpeed, Parameters.singleton.cameraSmoothTime);
 			
@@ -114,10 +114,10 @@ public class GameCamera : Entity {
 		
 		rndPosition.y = Randomizer.RandomFloat(-1,1) * (1 - backwardPosition/Parameters.singleton.cameraBackwardPositionNormal) * Parameters.singleton.turbulenceFactor;
 		
-		currentXPos = Mathf.SmoothDamp(currentXPos, targetPosition, ref speedXPos, Parameters.singleton.cameraSmoothTime, Parameters.singleton.cameraMaxSpeed);
-		currentYPos = Mathf.SmoothDamp(currentYPos, variableYOffset, ref speedYPos, Parameters.singleton.cameraSmoothTime, Parameters.singleton.cameraMaxSpeed);
-		currentXView = Mathf.SmoothDamp(currentXView, targetLookAtPosition, ref speedXView, Parameters.singleton.cameraSmoothTime, Parameters.singleton.cameraMaxSpeed);
-		currentYView = Mathf.SmoothDamp(currentYView, variableXOffset, ref speedYView, Parameters.singleton.cameraSmoothTime, Parameters.singleton.cameraMaxSpeed);
+		currentXPos = Mathf.SmoothDamp(currentXPos, targetXPos, ref speedXPos, Parameters.singleton.cameraSmoothTime, Parameters.singleton.cameraMaxSpeed);
+		currentYPos = Mathf.SmoothDamp(currentYPos, targetYPos, ref speedYPos, Parameters.singleton.cameraSmoothTime, Parameters.singleton.cameraMaxSpeed);
+		currentXView = Mathf.SmoothDamp(currentXView, targetXView, ref speedXView, Parameters.singleton.cameraSmoothTime, Parameters.singleton.cameraMaxSpeed);
+		currentYView = Mathf.SmoothDamp(currentYView, targetYView, ref speedYView, Parameters.singleton.cameraSmoothTime, Parameters.singleton.cameraMaxSpeed);
 		
 		cam.transform.position = transform.position + (MainShip.singleton.transform.up * currentYPos + MainShip.singleton.transform.right * currentXPos) + MainShip.singleton.transform.up * currentVerticalPosition;
 		

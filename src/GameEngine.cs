@@ -233,7 +233,7 @@ public class GameEngine : MonoBehaviour
         }
         
         // -1 means nothing is pending; otherwise it holds a real-time timestamp set by EndGame.
-        if(executePostponedEndGame != -1 && executePostponedEndGame < Time.time)
+        if(postponedEndGameTime != -1 && postponedEndGameTime < Time.time)
 	    {
 	    	EndGamePostponed();
 	    }
@@ -482,14 +482,14 @@ public class GameEngine : MonoBehaviour
     	
     	// Score submission, analytics and trooper clearing run 0.1 s of real time later, after the
     	// state change to Ending has run.
-    	executePostponedEndGame = Time.time + 0.1f;
+    	postponedEndGameTime = Time.time + 0.1f;
 	}
 	
-	float executePostponedEndGame = -1;
+	float postponedEndGameTime = -1;
 	void EndGamePostponed()
 	{
 		// Reset first, so that Update cannot call this a second time.
-		executePostponedEndGame = -1;
+		postponedEndGameTime = -1;
 		TrooperManager.singleton.ClearTroopers();
 		MenuManager.singleton.UpdateScore((int)MainShip.singleton.GetDistance(), true);
     	

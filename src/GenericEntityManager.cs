@@ -132,20 +132,20 @@ public abstract class GenericEntityManager<T> : MonoBehaviour
 	/// Insertion keeps farList sorted by distance; appending in order is O(1), otherwise the list
 	/// is scanned from the end and equal distances go after existing ones.
 	/// </summary>
-	public void AddEntityToList(T bonus) {
+	public void AddEntityToList(T entity) {
 		// Add to list
-		if(farList.Count == 0 || bonus.GetDistance() >= farList.Last.Value.GetDistance()) {
-			farList.AddLast(bonus);
+		if(farList.Count == 0 || entity.GetDistance() >= farList.Last.Value.GetDistance()) {
+			farList.AddLast(entity);
 		} else {
 			LinkedListNode<T> node = farList.Last;
-			while(node != null && node.Value.GetDistance() > bonus.GetDistance()) {
+			while(node != null && node.Value.GetDistance() > entity.GetDistance()) {
 				node = node.Previous;
 			}
 			
 			if(node == null) {
-				farList.AddFirst(bonus);
+				farList.AddFirst(entity);
 			} else {
-				farList.AddAfter(node, bonus);
+				farList.AddAfter(node, entity);
 			}
 		}
 	}

@@ -199,15 +199,15 @@ public class MainShip : Entity
             return;
         }
 
-        float intercepMultiplier;
+        float handlingMultiplier;
         // Turbo handling is ignored during warmup, so the same rule as the turbo speed applies.
         if (AbstractInput.singleton.GetTurboSpeed() && GameEngine.singleton.state != GameEngine.State.Warmup)
         {
-            intercepMultiplier = Parameters.singleton.shipHandlingSpeed_Fast;
+            handlingMultiplier = Parameters.singleton.shipHandlingSpeed_Fast;
         }
         else
         {
-            intercepMultiplier = Parameters.singleton.shipHandlingSpeed_Slow;
+            handlingMultiplier = Parameters.singleton.shipHandlingSpeed_Slow;
         }
 
         float finalMultiplier = 1;
@@ -218,7 +218,7 @@ public class MainShip : Entity
         }
 
         float lateral = AbstractInput.singleton.GetLateral();
-        float targetLateralSpeed = Parameters.singleton.maxLateralSpeed * intercepMultiplier * lateral * finalMultiplier;
+        float targetLateralSpeed = Parameters.singleton.maxLateralSpeed * handlingMultiplier * lateral * finalMultiplier;
         if (lateralSpeed > targetLateralSpeed)
         {
             lateralSpeed -= Parameters.singleton.lateralAcceleration * Parameters.singleton.shipProperty_HandlingFactor_accel * Time.deltaTime;
@@ -731,7 +731,7 @@ public class MainShip : Entity
 
             // Place actual ship
             float remainingDuration = GameEngine.singleton.GetMegaboostProtectionRemainingDuration();
-            float height, deltaX, deltaY, smoothTimeDelta, smoothTimeHeight;
+            float targetHeight, targetDeltaX, targetDeltaY, smoothTimeDelta, smoothTimeHeight;
             // For most of the protection time the ship is pushed 6 units off the wall, toward the
             // direction of the bend, at height 0. In the final megaboostLandingDuration seconds it
             // damps back to the wall, and the smooth time equals the remaining time so it lands as
@@ -750,26 +750,26 @@ public class MainShip : Entity
                 float framedCos = Mathf.Cos(framedAngle);
                 float framedSin = Mathf.Sin(framedAngle);
 
-                deltaX = framedSin * outbreakDistance;
-                deltaY = -framedCos * outbreakDistance;
+                targetDeltaX = framedSin * outbreakDistance;
+                targetDeltaY = -framedCos * outbreakDistance;
 
-                height = 0;
+                targetHeight = 0;
 
                 smoothTimeDelta = 1;
                 smoothTimeHeight = 0.3f;
             }
             else
             {
-                deltaX = 0;
-                deltaY = 0;
+                targetDeltaX = 0;
+                targetDeltaY = 0;
 
-                height = Parameters.singleton.tunnelRadius;
+                targetHeight = Parameters.singleton.tunnelRadius;
 
                 smoothTimeDelta = 1;
                 smoothTimeHeight = remainingDuration;
             }
 
-            PlaceActualShip(height, deltaX, deltaY, smoothTimeDelta, smoothTimeHeight);
+            PlaceActualShip(targetHeight, targetDeltaX, targetDeltaY, smoothTimeDelta, smoothTimeHeight);
         }
 
         else

@@ -17,12 +17,12 @@ public class MultipleInput : AbstractInput
 
     public override float GetLateral()
     {
-        float temp = 0;
+        float lateral = 0;
         foreach (AbstractInput input in inputList)
         {
-            temp += input.GetLateral();
+            lateral += input.GetLateral();
         }
-        return Mathf.Clamp(temp, -1f, 1f);
+        return Mathf.Clamp(lateral, -1f, 1f);
     }
 
     public override bool GetTurboSpeed()
