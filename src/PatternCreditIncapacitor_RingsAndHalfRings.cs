@@ -25,7 +25,7 @@ public class PatternCreditIncapacitor_RingsAndHalfRings : PatternCreditIncapacit
 		SetParameters();
 
 		// Shifted by the gap, so that the base rings sit between the two credit rings.
-		float spaceX = base.ApplyPattern(distance + actualCreditAndIncapacitorsSpace, angle);
+		float ringsLength = base.ApplyPattern(distance + actualCreditAndIncapacitorsSpace, angle);
 		
 		// Uses the spacing angle drawn by base.ApplyPattern, so this line must come after that
 		// call. A spacing of 30 gives 12 credits per turn.
@@ -48,6 +48,6 @@ public class PatternCreditIncapacitor_RingsAndHalfRings : PatternCreditIncapacit
 			}				
 		}
 		
-		return spaceX + actualCreditAndIncapacitorsSpace;
+		return ringsLength + actualCreditAndIncapacitorsSpace;
 	}
 }

@@ -98,15 +98,15 @@ public class PatternCreditIncapacitor_Swing : Pattern {
 		{
 			for(int i = minRows; i < maxRows; i++)
 			{
-				float angle = Mathf.Sin(t * Mathf.PI * 2);
+				float wave = Mathf.Sin(t * Mathf.PI * 2);
 				
 				if(i < actualNbIncapacitorRows || i >= actualNbCreditRows + actualNbIncapacitorRows || actualNbCreditRows == 0)
 				{//Incapacitórios
-					IncapacitorManager.singleton.CreateIncapacitorAt(distance + t * actualPeriod, angularPosition + angle * actualPitch + actualRowSpace * i + t*actualAngleDeviation);
+					IncapacitorManager.singleton.CreateIncapacitorAt(distance + t * actualPeriod, angularPosition + wave * actualPitch + actualRowSpace * i + t*actualAngleDeviation);
 				}
 				else
 				{//Crédito
-					CreditBonusManager.singleton.CreateBonusAt(distance + t * actualPeriod, angularPosition + angle * actualPitch + actualRowSpace * i + t*actualAngleDeviation, CreditBonusManager.CreditType.Credit_1);
+					CreditBonusManager.singleton.CreateBonusAt(distance + t * actualPeriod, angularPosition + wave * actualPitch + actualRowSpace * i + t*actualAngleDeviation, CreditBonusManager.CreditType.Credit_1);
 				}
 			}
 			

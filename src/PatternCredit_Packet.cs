@@ -117,34 +117,34 @@ public class PatternCredit_Packet : Pattern
 			else if (type == PacketType.Circle)
 			{
 				// Get the number of circle layers
-				int nbNumbers = 1;
+				int nbLayers = 1;
 				int sum = 1;
 
 				// Layer k holds 6k credits, so k full layers plus the centre hold 3k(k+1)+1; e.g.
 				// 7 credits gives one ring, 19 gives two.
 				while (sum <= actualNbCredits)
 				{
-					sum = nbNumbers * (nbNumbers + 1) * 3 + 1;
-					nbNumbers++;
+					sum = nbLayers * (nbLayers + 1) * 3 + 1;
+					nbLayers++;
 				}
 
-				if (nbNumbers > 1)
-					nbNumbers--;
+				if (nbLayers > 1)
+					nbLayers--;
 
-				float root = distance + actualPacketLength * 0.5f;
+				float centerDistance = distance + actualPacketLength * 0.5f;
 
 				// Create center
-				CreditBonusManager.singleton.CreateBonusAt(root, angularPosition, type3);
+				CreditBonusManager.singleton.CreateBonusAt(centerDistance, angularPosition, type3);
 
 				// Add a little angular position offset
 				float angularOffset = Randomizer.RandomFloat(0f, Mathf.PI);
 
 				// Fill the circle
-				for (int i = 0; i < nbNumbers; i++)
+				for (int i = 0; i < nbLayers; i++)
 				{
 					// Scale grows with layer index, in even steps from the centre (layer 0), so the
 					// outermost layer reaches half the packet length and width.
-					float currentScale = (float)i / (nbNumbers - 1);
+					float currentScale = (float)i / (nbLayers - 1);
 					for (int j = 0; j < 6 * i; j++)
 					{
 						float jInRad = (2f * Mathf.PI) / i / 6f * j + Mathf.PI + angularOffset;
@@ -157,12 +157,12 @@ public class PatternCredit_Packet : Pattern
 
 						// On the outer layer, every i-th credit (the six hexagon corners) takes
 						// type2.
-						if (i == nbNumbers - 1 && j % i == 0)
+						if (i == nbLayers - 1 && j % i == 0)
 						{
 							currentType = type2;
 						}
 
-						CreditBonusManager.singleton.CreateBonusAt(root + sinJ * actualPacketLength * 0.5f*currentScale, angularPosition + cosJ * actualPacketWidth * 0.5f*currentScale, currentType);
+						CreditBonusManager.singleton.CreateBonusAt(centerDistance + sinJ * actualPacketLength * 0.5f*currentScale, angularPosition + cosJ * actualPacketWidth * 0.5f*currentScale, currentType);
 					}
 				}
 			}

@@ -82,39 +82,39 @@ public class PatternCredit_Swing : Pattern {
 
 		while (i < nbPeriods)
 		{
-			float isLastStep = i + spaceInPeriod;
-			float middle = Mathf.Sin(i * Mathf.PI * 2);
+			float nextStep = i + spaceInPeriod;
+			float wave = Mathf.Sin(i * Mathf.PI * 2);
 
 			for (int j = 0; j < actualNbRows; j++)
 			{
 				// Only the final step of the wave uses type3 for the rows.
-				CreditBonusManager.CreditType type = (isLastStep < nbPeriods) ? type1 : type3;
-				if (middle > threshold2 || middle < -threshold2)
+				CreditBonusManager.CreditType type = (nextStep < nbPeriods) ? type1 : type3;
+				if (wave > threshold2 || wave < -threshold2)
 				{
 					type = type2;
 				}
 
 				CreditBonusManager.singleton.CreateBonusAt(
 					distance + i * actualPeriod, 
-					angularPosition + middle * actualPitch + actualRowSpace * j + i * actualAngleDeviation,
+					angularPosition + wave * actualPitch + actualRowSpace * j + i * actualAngleDeviation,
 					type); 
 			}
 			// Super credits sit one row beyond the outer edge of the wave near its crest, on
 			// whichever side the pitch pushes outward.
 			if (actualNbSuperCredits > 0)
 			{
-				if ((middle > threshold3 && actualPitch > 0) || (middle < -threshold3 && actualPitch < 0))
+				if ((wave > threshold3 && actualPitch > 0) || (wave < -threshold3 && actualPitch < 0))
 				{
 					CreditBonusManager.singleton.CreateBonusAt(
 						distance + i * actualPeriod, 
-						angularPosition + middle * actualPitch + actualRowSpace * actualNbRows + i * actualAngleDeviation,
+						angularPosition + wave * actualPitch + actualRowSpace * actualNbRows + i * actualAngleDeviation,
 						type3);
 				}
-				else if ((middle < -threshold3 && actualPitch > 0) || (middle > threshold3 && actualPitch < 0))
+				else if ((wave < -threshold3 && actualPitch > 0) || (wave > threshold3 && actualPitch < 0))
 				{
 					CreditBonusManager.singleton.CreateBonusAt(
 						distance + i * actualPeriod, 
-						angularPosition + middle * actualPitch - actualRowSpace + i * actualAngleDeviation,
+						angularPosition + wave * actualPitch - actualRowSpace + i * actualAngleDeviation,
 						type3);
 				}
 			}
@@ -135,7 +135,7 @@ public class PatternCredit_Swing : Pattern {
 
 			// Alternates between the first and last row so obstacles sit on the outside of each
 			// bend.
-			float rD = (j % 2 == (actualPitch > 0 ? 0 : 1)) ? (0) : (actualRowSpace * (actualNbRows - 1));
+			float rowOffset = (j % 2 == (actualPitch > 0 ? 0 : 1)) ? (0) : (actualRowSpace * (actualNbRows - 1));
 
 			// Inner incapacitors come first, then blockers, then outer ones, each spaced 40
 			// degrees apart along dir.
@@ -145,20 +145,20 @@ public class PatternCredit_Swing : Pattern {
 				{
 					IncapacitorManager.singleton.CreateIncapacitorAt(
 						distance + i * actualPeriod, 
-						angularPosition + rD + i * actualAngleDeviation + step * k * dir);
+						angularPosition + rowOffset + i * actualAngleDeviation + step * k * dir);
 				}
 				else
 				{
 					BlockerManager.singleton.CreateBlockerAt(
 						distance + i * actualPeriod, 
-						angularPosition + rD + i * actualAngleDeviation + step * k * dir);
+						angularPosition + rowOffset + i * actualAngleDeviation + step * k * dir);
 
 					// Create the incapacitors in front of blockers
 					for (int m = nbIncapacitorsFront; m > 0; m--)
 					{
 						IncapacitorManager.singleton.CreateIncapacitorAt(
 							distance + i * actualPeriod - m * 20, 
-							angularPosition + rD + i * actualAngleDeviation + step * k * dir);
+							angularPosition + rowOffset + i * actualAngleDeviation + step * k * dir);
 					}
 				}
 			}
