@@ -36,14 +36,6 @@ public class UnlockSchemeManager : MonoBehaviour
 	public const int NORMAL = 6;
 
     /// <summary>
-    /// The names WarmupManager reads the states under.
-    /// </summary>
-    public static class UnlockState
-    {
-        public const int Anonymous = ANONYMOUS, Teased = LOCKED, FulLNewlyUnlocked = JUST_UNLOCKED, MoneyFarmerNewlyUnlocked = UNBOUGHT;
-    }
-
-    /// <summary>
     /// Set in Awake so other scripts can use it from their own Start; a second instance logs an
     /// error but still replaces the first.
     /// </summary>

@@ -112,8 +112,8 @@ public class WarmupManager : MonoBehaviour {
 
 	private void UpdateMagnetButtons()
 	{
-		magnetContainerAnonymous.SetActiveRecursively(UnlockSchemeManager.singleton.MagnetState == UnlockSchemeManager.UnlockState.Anonymous);
-		magnetContainerTeased.SetActiveRecursively(UnlockSchemeManager.singleton.MagnetState == UnlockSchemeManager.UnlockState.Teased);
+		magnetContainerAnonymous.SetActiveRecursively(UnlockSchemeManager.singleton.MagnetState == UnlockSchemeManager.ANONYMOUS);
+		magnetContainerTeased.SetActiveRecursively(UnlockSchemeManager.singleton.MagnetState == UnlockSchemeManager.LOCKED);
 		
 		bool allowPurchase = UnlockSchemeManager.singleton.AllowMagnetPurchase();
 		magnetContainerUnlocked.SetActiveRecursively(allowPurchase);
@@ -123,8 +123,8 @@ public class WarmupManager : MonoBehaviour {
 			bool magnetActive = GameEngine.singleton.magnetActive;
 			// Badged "new" only while newly unlocked, not held, and not yet bought during this
 			// object's lifetime.
-			bool magnetNew = (UnlockSchemeManager.singleton.MagnetState == UnlockSchemeManager.UnlockState.FulLNewlyUnlocked ||
-				UnlockSchemeManager.singleton.MagnetState == UnlockSchemeManager.UnlockState.MoneyFarmerNewlyUnlocked) &&
+			bool magnetNew = (UnlockSchemeManager.singleton.MagnetState == UnlockSchemeManager.JUST_UNLOCKED ||
+				UnlockSchemeManager.singleton.MagnetState == UnlockSchemeManager.UNBOUGHT) &&
 				GameEngine.singleton.magnetActive == false && magnetOnceBought == false;
 			bool magnetInactive = !magnetNew && !magnetActive;
 			
@@ -168,8 +168,8 @@ public class WarmupManager : MonoBehaviour {
 	
 	private void UpdateShieldButtons()
 	{
-		shieldContainerAnonymous.SetActiveRecursively(UnlockSchemeManager.singleton.ShieldState == UnlockSchemeManager.UnlockState.Anonymous);
-		shieldContainerTeased.SetActiveRecursively(UnlockSchemeManager.singleton.ShieldState == UnlockSchemeManager.UnlockState.Teased);
+		shieldContainerAnonymous.SetActiveRecursively(UnlockSchemeManager.singleton.ShieldState == UnlockSchemeManager.ANONYMOUS);
+		shieldContainerTeased.SetActiveRecursively(UnlockSchemeManager.singleton.ShieldState == UnlockSchemeManager.LOCKED);
 		
 		bool allowPurchase = UnlockSchemeManager.singleton.AllowShieldPurchase();
 		shieldContainerUnlocked.SetActiveRecursively(allowPurchase);
@@ -180,8 +180,8 @@ public class WarmupManager : MonoBehaviour {
 			// max charges, 1 or 2 shows active, and 0 shows new or inactive.
 			bool shieldFull = GameEngine.singleton.nbShields == Parameters.singleton.maxShieldsPerGame;
 			bool shieldActive = !shieldFull && GameEngine.singleton.nbShields != 0;
-			bool shieldNew = (UnlockSchemeManager.singleton.ShieldState == UnlockSchemeManager.UnlockState.FulLNewlyUnlocked ||
-				UnlockSchemeManager.singleton.ShieldState == UnlockSchemeManager.UnlockState.MoneyFarmerNewlyUnlocked) &&
+			bool shieldNew = (UnlockSchemeManager.singleton.ShieldState == UnlockSchemeManager.JUST_UNLOCKED ||
+				UnlockSchemeManager.singleton.ShieldState == UnlockSchemeManager.UNBOUGHT) &&
 				GameEngine.singleton.nbShields == 0 && shieldOnceBought == false;
 			bool shieldInactive = !shieldActive && !shieldFull && !shieldNew;
 			
@@ -224,8 +224,8 @@ public class WarmupManager : MonoBehaviour {
 
 	private void UpdateMegaboostButtons()
 	{
-		megaboostContainerAnonymous.SetActiveRecursively(UnlockSchemeManager.singleton.MegaboostState == UnlockSchemeManager.UnlockState.Anonymous);
-		megaboostContainerTeased.SetActiveRecursively(UnlockSchemeManager.singleton.MegaboostState == UnlockSchemeManager.UnlockState.Teased);
+		megaboostContainerAnonymous.SetActiveRecursively(UnlockSchemeManager.singleton.MegaboostState == UnlockSchemeManager.ANONYMOUS);
+		megaboostContainerTeased.SetActiveRecursively(UnlockSchemeManager.singleton.MegaboostState == UnlockSchemeManager.LOCKED);
 		
 		bool allowPurchase = UnlockSchemeManager.singleton.AllowMegaboostPurchase();
 		megaboostContainerUnlocked.SetActiveRecursively(allowPurchase);
@@ -236,8 +236,8 @@ public class WarmupManager : MonoBehaviour {
 			// between zero and the maximum.
 			bool megaboostFull = GameEngine.singleton.nbMegaboosts == Parameters.singleton.maxMegaboostsPerGame;
 			bool megaboostActive = !megaboostFull && GameEngine.singleton.nbMegaboosts != 0;
-			bool megaboostNew = (UnlockSchemeManager.singleton.MegaboostState == UnlockSchemeManager.UnlockState.FulLNewlyUnlocked ||
-				UnlockSchemeManager.singleton.MegaboostState == UnlockSchemeManager.UnlockState.MoneyFarmerNewlyUnlocked) &&
+			bool megaboostNew = (UnlockSchemeManager.singleton.MegaboostState == UnlockSchemeManager.JUST_UNLOCKED ||
+				UnlockSchemeManager.singleton.MegaboostState == UnlockSchemeManager.UNBOUGHT) &&
 				GameEngine.singleton.nbMegaboosts == 0 && megaboostOnceBought == false;
 			bool megaboostInactive = !megaboostActive && !megaboostFull && !megaboostNew;
 			
