@@ -2,9 +2,6 @@ using UnityEngine;
 
 public class AndroidButtonManager : MonoBehaviour {
 
-	public AndroidButtonManager() {
-	}
-	
 	public void Update() {
 		if(Input.GetKeyDown(KeyCode.Escape) == true)
 		{

@@ -122,7 +122,7 @@ public class HUDManager : MonoBehaviour
 		//update shield gauge
 		if(GameEngine.singleton.nbShields == 0	|| GameEngine.singleton.shieldAvailable || GameEngine.singleton.state == GameEngine.State.Ending)
 		{
-			shieldTimerClock.material.SetFloat("_Fill", Mathf.Clamp01((float)GameEngine.singleton.nbShields));
+			shieldTimerClock.material.SetFloat("_Fill", Mathf.Clamp01(GameEngine.singleton.nbShields));
 		}
 		else
 		{

@@ -100,11 +100,6 @@ public class MenuManager : MonoBehaviour {
 				{
                     Tools.SetLabelText(ingameScore, Tools.ConvertToKm((int)MainShip.singleton.GetDistance()));
                 }
-
-				if(ingameScore)
-				{
-                    Tools.SetLabelText(ingameScore, Tools.ConvertToKm((int)MainShip.singleton.GetDistance()));
-                }
             }
         }
         

@@ -49,7 +49,7 @@ public class SceneryPieceReserve : MonoBehaviour
 			if(instanceList.Count == 0)
 				IncreasePool();
 			GameObject newObject = instanceList.Pop();
-			newObject.gameObject.SetActiveRecursively(true);
+			newObject.SetActiveRecursively(true);
 			return newObject;
 		}
 		
@@ -58,13 +58,13 @@ public class SceneryPieceReserve : MonoBehaviour
 			GameObject scenery = (GameObject)Instantiate(prefab);
 			scenery.name = prefab.name;
 			scenery.transform.parent = SceneryPieceReserve.singleton.transform;
-			scenery.gameObject.SetActiveRecursively(false);
+			scenery.SetActiveRecursively(false);
 			instanceList.Push(scenery);
 		}
 		
 		public void UnloadSection(GameObject instance)
 		{
-			instance.gameObject.SetActiveRecursively(false);
+			instance.SetActiveRecursively(false);
 			instanceList.Push(instance);
 		}
 	}	
