@@ -54,7 +54,7 @@ public class EndingManager : MonoBehaviour
 			endingDuration = normalEndingDuration;		
 		}
 
-		//UnlockingSchemeManager keep track of the mission progression
+		//UnlockSchemeManager keep track of the mission progression
 		UnlockSchemeManager.singleton.GameEnded();
 		
 		// activate ending "container"

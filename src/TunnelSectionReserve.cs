@@ -18,7 +18,7 @@ public class TunnelSectionReserve : MonoBehaviour {
 	void Awake(){
 		
 		if(singleton!=null){
-			Debug.LogError("Creating a second GraphicalTunnelSectionReserve");
+			Debug.LogError("Creating a second TunnelSectionReserve");
 		}
 
 		singleton=this;
