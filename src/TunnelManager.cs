@@ -236,7 +236,7 @@ public class TunnelManager : MonoBehaviour {
 		// i runs 0,45,...,315 degrees from the offset; the direction is turned into radians, as
 		// RotateAroundLocal and the returned bend direction take.
 		for (int i=0; i<360; i+=45) {
-			float bendDirectionAngle = Tools.ClampAngle360(i + offsetAngle) * Mathf.PI / 180;
+			float bendDirectionAngle = Tools.ClampAngle360(i + offsetAngle) * Mathf.Deg2Rad;
 
 			Vector3 previousPosition = dummyObject.position;
 			Quaternion previousRotation = dummyObject.rotation;
